@@ -1,0 +1,377 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Base;
+
+/// <summary>
+/// Car table read from a CSV. Each row is one car, and the columns are in Key order.
+/// </summary>
+public static class CarCfg
+{
+    public enum Key
+    {
+        /// <summary>
+        /// Values must follow the CSV column order, since each one is used as a column index.
+        /// </summary>
+        AssetID, AssetName, Desc, UnlockPlayerLevel, UnlockCurrencyType, UnlockCurrencyCount,
+        BuyCurrencyType, BuyCurrencyCount, PaintColor, PaintColor_CurrencyType, PaintColor_CurrencyCount,
+        Power, Power_CurrencyType, Power_CurrencyCount, TopSpeed, TopSpeed_CurrencyType, TopSpeed_CurrencyCount,
+        Brake, Brake_CurrencyType, Brake_CurrencyCount
+    }
+
+    private static string ConfigFile = @"Config/Car.csv";
+
+    public static float AttributeLimit_Power = 800.0f;
+    public static float AttributeLimit_TopSpeed = 75.0f;
+    public static float AttributeLimit_Brake = 16000.0f;
+
+    private static IDictionary<int, object> _firstCarCfg;
+    private static IDictionary<int, object> _lastCarCfg;
+
+    private static List<List<string>> _content;
+    public static void Init()
+    {
+        // Init must run before any other call. It also caches the first and last rows for
+        // GetRating.
+        _content = CSVHelper.ReadCSVCache(ConfigFile);
+
+        List<int> assetIDs = GetAssetIDs();
+        // Throws if the table has no data rows.
+        _firstCarCfg = GetCfg(assetIDs[0]);
+        _lastCarCfg = GetCfg(assetIDs[assetIDs.Count - 1]);
+    }
+
+    public static IDictionary<int, object> GetCfg(int assetID)
+    {
+        IDictionary<int, object> cfg = new Dictionary<int, object>();
+
+        int index = -1;
+        // The first two rows are headers, so data starts at row 2.
+        for (int i = 2; i < _content.Count; i++)
+        {
+            int y = -1;
+            // Rows whose first cell is not a number are skipped and never match an id.
+            int.TryParse(_content[i][0], out y);
+
+            if (assetID == y)
+            {
+                index = i;
+                break;
+            }
+        }
+
+        // An unknown id returns an empty dictionary, not null. Callers test Count.
+        if (index >= 0)
+        {
+            // AssetID
+            cfg[(int)Key.AssetID] = int.Parse(_content[index][(int)Key.AssetID]);
+            // AssetName
+            cfg[(int)Key.AssetName] = _content[index][(int)Key.AssetName];
+            // Desc
+            cfg[(int)Key.Desc] = _content[index][(int)Key.Desc];
+            // UnlockPlayerLevel
+            cfg[(int)Key.UnlockPlayerLevel] = int.Parse(_content[index][(int)Key.UnlockPlayerLevel]);
+            // UnlockCurrencyType
+            cfg[(int)Key.UnlockCurrencyType] = int.Parse(_content[index][(int)Key.UnlockCurrencyType]);
+            // UnlockCurrencyCount
+            cfg[(int)Key.UnlockCurrencyCount] = int.Parse(_content[index][(int)Key.UnlockCurrencyCount]);
+            // BuyCurrencyType
+            cfg[(int)Key.BuyCurrencyType] = int.Parse(_content[index][(int)Key.BuyCurrencyType]);
+            // BuyCurrencyCount
+            cfg[(int)Key.BuyCurrencyCount] = int.Parse(_content[index][(int)Key.BuyCurrencyCount]);
+            // PaintColor
+            List<Color> paintColors0 = new List<Color>();
+            string paintColors1 = _content[index][(int)Key.PaintColor];
+            // Colours are written as "r-g-b" on a 0-255 scale, separated by '|'. For example,
+            // "255-0-0|0-0-255" gives red and blue.
+            string[] paintColors2 = paintColors1.Split(new char[] { '|' });
+            for (int j = 0; j < paintColors2.Length; j++)
+            {
+                // Empty pieces are skipped, so a trailing '|' or an empty cell gives fewer entries
+                // or none.
+                if (!string.IsNullOrEmpty(paintColors2[j]))
+                {
+                    string[] paintColor = paintColors2[j].Split(new char[] { '-' });
+                    // Each channel is divided by 255, so 128 becomes about 0.502. Alpha is always
+                    // opaque.
+                    paintColors0.Add(new Color((int.Parse(paintColor[0]) / 255.0f), (int.Parse(paintColor[1]) / 255.0f), (int.Parse(paintColor[2]) / 255.0f), 1.0f));
+                }
+            }
+            cfg[(int)Key.PaintColor] = paintColors0;
+            // PaintColor_CurrencyType
+            cfg[(int)Key.PaintColor_CurrencyType] = int.Parse(_content[index][(int)Key.PaintColor_CurrencyType]);
+            // PaintColor_CurrencyCount
+            cfg[(int)Key.PaintColor_CurrencyCount] = int.Parse(_content[index][(int)Key.PaintColor_CurrencyCount]);
+            // Power
+            List<int> power0 = new List<int>();
+            string power1 = _content[index][(int)Key.Power];
+            // Upgrade levels for power, separated by '|'. The list index is the saved PowerIndex.
+            string[] power2 = power1.Split(new char[] { '|' });
+            for (int j = 0; j < power2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(power2[j]))
+                {
+                    power0.Add(int.Parse(power2[j]));
+                }
+            }
+            cfg[(int)Key.Power] = power0;
+            // Power_CurrencyType
+            List<int> power_CurrencyType0 = new List<int>();
+            string power_CurrencyType1 = _content[index][(int)Key.Power_CurrencyType];
+            string[] power_CurrencyType2 = power_CurrencyType1.Split(new char[] { '|' });
+            for (int j = 0; j < power_CurrencyType2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(power_CurrencyType2[j]))
+                {
+                    power_CurrencyType0.Add(int.Parse(power_CurrencyType2[j]));
+                }
+            }
+            cfg[(int)Key.Power_CurrencyType] = power_CurrencyType0;
+            // Power_CurrencyCount
+            List<int> power_CurrencyCount0 = new List<int>();
+            string power_CurrencyCount1 = _content[index][(int)Key.Power_CurrencyCount];
+            string[] power_CurrencyCount2 = power_CurrencyCount1.Split(new char[] { '|' });
+            for (int j = 0; j < power_CurrencyCount2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(power_CurrencyCount2[j]))
+                {
+                    power_CurrencyCount0.Add(int.Parse(power_CurrencyCount2[j]));
+                }
+            }
+            cfg[(int)Key.Power_CurrencyCount] = power_CurrencyCount0;
+            // TopSpeed
+            List<float> topSpeed0 = new List<float>();
+            string topSpeed1 = _content[index][(int)Key.TopSpeed];
+            string[] topSpeed2 = topSpeed1.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeed2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(topSpeed2[j]))
+                {
+                    // Top speed levels are parsed as floats. The other levels are ints.
+                    topSpeed0.Add(float.Parse(topSpeed2[j]));
+                }
+            }
+            cfg[(int)Key.TopSpeed] = topSpeed0;
+            // TopSpeed_CurrencyType
+            List<int> topSpeed_CurrencyType0 = new List<int>();
+            string topSpeed_CurrencyType1 = _content[index][(int)Key.TopSpeed_CurrencyType];
+            string[] topSpeed_CurrencyType2 = topSpeed_CurrencyType1.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeed_CurrencyType2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(topSpeed_CurrencyType2[j]))
+                {
+                    topSpeed_CurrencyType0.Add(int.Parse(topSpeed_CurrencyType2[j]));
+                }
+            }
+            cfg[(int)Key.TopSpeed_CurrencyType] = topSpeed_CurrencyType0;
+            // TopSpeed_CurrencyCount
+            List<int> topSpeed_CurrencyCount0 = new List<int>();
+            string topSpeed_CurrencyCount1 = _content[index][(int)Key.TopSpeed_CurrencyCount];
+            string[] topSpeed_CurrencyCount2 = topSpeed_CurrencyCount1.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeed_CurrencyCount2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(topSpeed_CurrencyCount2[j]))
+                {
+                    topSpeed_CurrencyCount0.Add(int.Parse(topSpeed_CurrencyCount2[j]));
+                }
+            }
+            cfg[(int)Key.TopSpeed_CurrencyCount] = topSpeed_CurrencyCount0;
+            // Brake
+            List<int> brake0 = new List<int>();
+            string brake1 = _content[index][(int)Key.Brake];
+            string[] brake2 = brake1.Split(new char[] { '|' });
+            for (int j = 0; j < brake2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(brake2[j]))
+                {
+                    brake0.Add(int.Parse(brake2[j]));
+                }
+            }
+            cfg[(int)Key.Brake] = brake0;
+            // Brake_CurrencyType
+            List<int> brake_CurrencyType0 = new List<int>();
+            string brake_CurrencyType1 = _content[index][(int)Key.Brake_CurrencyType];
+            string[] brake_CurrencyType2 = brake_CurrencyType1.Split(new char[] { '|' });
+            for (int j = 0; j < brake_CurrencyType2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(brake_CurrencyType2[j]))
+                {
+                    brake_CurrencyType0.Add(int.Parse(brake_CurrencyType2[j]));
+                }
+            }
+            cfg[(int)Key.Brake_CurrencyType] = brake_CurrencyType0;
+            // Brake_CurrencyCount
+            List<int> brake_CurrencyCount0 = new List<int>();
+            string brake_CurrencyCount1 = _content[index][(int)Key.Brake_CurrencyCount];
+            string[] brake_CurrencyCount2 = brake_CurrencyCount1.Split(new char[] { '|' });
+            for (int j = 0; j < brake_CurrencyCount2.Length; j++)
+            {
+                if (!string.IsNullOrEmpty(brake_CurrencyCount2[j]))
+                {
+                    brake_CurrencyCount0.Add(int.Parse(brake_CurrencyCount2[j]));
+                }
+            }
+            cfg[(int)Key.Brake_CurrencyCount] = brake_CurrencyCount0;
+        }
+
+        return cfg;
+    }
+
+    public static List<int> GetAssetIDs()
+    {
+        List<int> assetIDs = new List<int>();
+
+        for (int i = 2; i < _content.Count; i++)
+        {
+            // Unlike GetCfg, this uses int.Parse, so a non-numeric id throws here.
+            int assetID = int.Parse(_content[i][(int)Key.AssetID]);
+            assetIDs.Add(assetID);
+        }
+
+        return assetIDs;
+    }
+
+    /// <summary>
+    /// Builds the player's driving setup from the saved upgrade levels and paint choice.
+    /// </summary>
+    public static CarSetting GetPlayerCarSetting(CarArchive carArchive)
+    {
+        IDictionary<int, object> carCfg = GetCfg(carArchive.AssetID);
+
+        if (carCfg == null || carCfg.Count == 0)
+        {
+            Debug.LogError("[GameState:GetUserCarSetting] Can't get carCfg from CarCfg ! (carName : " + carArchive.AssetID + ")");
+            return null;
+        }
+
+        CarSetting carSetting = new CarSetting();
+        carSetting.AssetName = @"Car/" + carCfg[(int)Key.AssetName];
+        carSetting.Effect.FxFrontLightAssetName = string.Empty;
+        carSetting.Effect.FxRearLightAssetName = string.Empty;
+        carSetting.Effect.FxBrakeLightAssetName = @"FxLightRed";
+        carSetting.Effect.FxTurnLightAssetName = string.Empty;
+        carSetting.Effect.FxTyreSkidmarkAssetName = string.Empty;
+        carSetting.Audio.Engine = "Engine";
+        carSetting.Audio.EngineVolumeMin = 0.5f;
+        carSetting.Audio.EngineVolumeMax = 0.9f;
+        carSetting.Audio.Skid = "Skid";
+        carSetting.Audio.SkidVolumeMax = 0.6f;
+        carSetting.Audio.Crash = "Crash";
+        carSetting.Audio.CrashVolumeMax = 0.6f;
+
+        List<Color> paintColors = (List<Color>)carCfg[(int)Key.PaintColor];
+
+        // An all-zero custom colour falls back to the preset at PaintColorIndex, so custom pure
+        // black cannot be chosen.
+        if (carArchive.PaintColor_r == 0 && carArchive.PaintColor_g == 0 && carArchive.PaintColor_b == 0)
+        {
+            carSetting.PaintColor = paintColors[carArchive.PaintColorIndex];
+        }
+        else
+        {
+            carSetting.PaintColor = new Color(carArchive.PaintColor_r, carArchive.PaintColor_g, carArchive.PaintColor_b, 1.0f);
+        }
+
+        List<int> power = (List<int>)carCfg[(int)Key.Power];
+        // An index past the last level is clamped to the top level, so a saved index beyond the
+        // config still loads.
+        if (power.Count - 1 < carArchive.PowerIndex)
+        {
+            carSetting.Attribute.Power = power[power.Count - 1];
+        }
+        else
+        {
+            carSetting.Attribute.Power = power[carArchive.PowerIndex];
+        }
+
+        List<float> topSpeed = (List<float>)carCfg[(int)Key.TopSpeed];
+        if (topSpeed.Count - 1 < carArchive.TopSpeedIndex)
+        {
+            carSetting.Attribute.TopSpeed = topSpeed[topSpeed.Count - 1];
+        }
+        else
+        {
+            carSetting.Attribute.TopSpeed = topSpeed[carArchive.TopSpeedIndex];
+        }
+
+        List<int> brake = (List<int>)carCfg[(int)Key.Brake];
+        if (brake.Count - 1 < carArchive.BrakeIndex)
+        {
+            carSetting.Attribute.Brake = brake[brake.Count - 1];
+        }
+        else
+        {
+            carSetting.Attribute.Brake = brake[carArchive.BrakeIndex];
+        }
+
+        carSetting.IsPlayer = true;
+
+        return carSetting;
+    }
+
+    /// <summary>
+    /// NPC cars use fixed values, and their speeds come from Setting.
+    /// </summary>
+    public static CarSetting GetNPCCarSetting(string carAssetName)
+    {
+        CarSetting carSetting = new CarSetting();
+        carSetting.AssetName = @"Car/" + carAssetName;
+        carSetting.Attribute.Power = 1000.0f;
+        carSetting.Attribute.TopSpeed = Setting.NPCSpeedMax;
+        carSetting.Attribute.Handling = 1.5f;
+        carSetting.Attribute.Brake = 5000.0f;
+        carSetting.SpeedMin = Setting.NPCSpeedMin;
+        carSetting.Effect.FxFrontLightAssetName = @"FxLightWhite";
+        carSetting.Effect.IsFxFrontLightPlay = true;
+        carSetting.Effect.FxRearLightAssetName = string.Empty;
+        carSetting.Effect.FxBrakeLightAssetName = @"FxLightRed";
+        carSetting.Effect.IsFxBrakeLightPlay = true;
+        carSetting.Effect.FxTurnLightAssetName = @"FxLightYellow";
+        carSetting.Effect.FxTyreSkidmarkAssetName = string.Empty;
+
+        carSetting.Audio.Engine = string.Empty;
+        carSetting.Audio.Skid = string.Empty;
+        carSetting.Audio.Crash = string.Empty;
+
+        return carSetting;
+    }
+
+    /// <summary>
+    /// Rating = 1 + 5 × (0.5·power + 0.3·topSpeed + 0.2·brake). Each part is scaled from the first
+    /// car's lowest level to the last car's highest level.
+    /// </summary>
+    public static float GetRating(CarArchive carArchive)
+    {
+        IDictionary<int, object> carCfg = GetCfg(carArchive.AssetID);
+
+        if (carCfg == null || carCfg.Count == 0)
+        {
+            Debug.LogErrorFormat("[CarCfg:GetRating] Can't get carCfg from CarCfg ! (carAssetID : {0})", carArchive.AssetID);
+            // An unknown car gets the minimum rating.
+            return 1.0f;
+        }
+
+        List<int> power = (List<int>)carCfg[(int)Key.Power];
+        List<int> firstPower = (List<int>)_firstCarCfg[(int)Key.Power];
+        List<int> lastPower = (List<int>)_lastCarCfg[(int)Key.Power];
+        // Unlike GetPlayerCarSetting, these indices are not clamped. Equal first and last values
+        // also divide by zero.
+        float powerRate = ((float)power[carArchive.PowerIndex] - firstPower[0]) / (lastPower[lastPower.Count - 1] - firstPower[0]);
+
+        List<float> topSpeed = (List<float>)carCfg[(int)Key.TopSpeed];
+        List<float> firstTopSpeed = (List<float>)_firstCarCfg[(int)Key.TopSpeed];
+        List<float> lastTopSpeed = (List<float>)_lastCarCfg[(int)Key.TopSpeed];
+        float topSpeedRate = (topSpeed[carArchive.TopSpeedIndex] - firstTopSpeed[0]) / (lastTopSpeed[lastTopSpeed.Count - 1] - firstTopSpeed[0]);
+
+        List<int> brake = (List<int>)carCfg[(int)Key.Brake];
+        List<int> firstBrake = (List<int>)_firstCarCfg[(int)Key.Brake];
+        List<int> lastBrake = (List<int>)_lastCarCfg[(int)Key.Brake];
+        float brakeRate = ((float)brake[carArchive.BrakeIndex] - firstBrake[0]) / (lastBrake[lastBrake.Count - 1] - firstBrake[0]);
+
+        float carRating = powerRate * 0.5f + topSpeedRate * 0.3f + brakeRate * 0.2f;
+        // With example weighted rates of 0.4, the rating is 1 + 0.4 × 5 = 3.0. The top car at full
+        // level reaches 6.0, not 5.0.
+        carRating = 1.0f + carRating * 5.0f;
+
+        return carRating;
+    }
+}
