@@ -56,6 +56,9 @@ public class AdMobADS : ADS
     public override void StartRequest ()
     {
         base.StartRequest();
+        RequestBannerOn = _adsMgr.RequestBannerOn;
+        RequestInterstitialOn = _adsMgr.RequestInterstitialOn;
+        RequestRewardedVideoOn = _adsMgr.RequestRewardedVideoOn;
         if (RequestBannerOn)
         {
             RequestBannerAd(null);

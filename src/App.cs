@@ -154,7 +154,7 @@ public class App : Base.StateMachine
         _currencyCount = currencyCount;
         _onCompleted = onCompleted;
 
-        if(_currencyType== (int)PlayerData.CurrencyType.Free)
+        if(_currencyType== (int)PlayerArchive.CurrencyType.Free)
         {
             return;
         }
@@ -308,7 +308,7 @@ public class App : Base.StateMachine
             archive.AssetID = carIDs[(int)CarCfg.CarType.Common1];
             archive.PaintColorHads.Add(1);
 
-            List<Color> paintColors = (List<Color>)carIDCfg[(int)CarCfg.cell.paint_color_list];
+            List<Color> paintColors = (List<Color>)carIDCfg[(int)CarCfg.Key.PaintColor];
             // Starts at 1 because the first paint color has already been added as owned.
             for (int i = 1; i < paintColors.Count; i++)
             {
@@ -380,7 +380,7 @@ public class App : Base.StateMachine
         if (playerData.Archive.HasAds)
         {
             //Banner广告的显示控制
-            Base.Core.ADSMgr.BannerPos = Base.ADSManager.BannerAdPosition.Bottom;
+            Base.Core.ADSMgr.BannerPos = Base.ADSManager.BannerAdPosition.BottomCenter;
             Base.Core.ADSMgr.BannerWidth = LocalData.Resolution.QualityDefault.Width;
             Base.Core.ADSMgr.BannerHeight = 40;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Base;
-using Base.Core;
+using static Base.Core;
 
 public class AreaManager
 {

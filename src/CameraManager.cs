@@ -139,7 +139,7 @@ public class CameraManager : MonoBehaviour
     {
         // Drag start. The auto rig's pose is copied onto the orbit rig before switching so the
         // view does not jump. Any pending return is cancelled.
-        if (!_dragging && RigInput.IsDragging)
+        if (!_dragging && UserRigInput.ToggleFreeLook)
         {
             _dragging = true;
             OrbitCamera.Input.CursorLocked = true;
@@ -157,7 +157,7 @@ public class CameraManager : MonoBehaviour
             }
         }
         // Drag end starts a countdown of ReturnAutoCamDelay seconds.
-        if (_dragging && !RigInput.IsDragging)
+        if (_dragging && !UserRigInput.ToggleFreeLook)
         {
             _dragging = false;
             OrbitCamera.Input.CursorLocked = false;
@@ -169,8 +169,8 @@ public class CameraManager : MonoBehaviour
 
         if (_dragging)
         {
-            OrbitCamera.Input.Rotation.x = RigInput.Mouse_X;
-            OrbitCamera.Input.Rotation.y = RigInput.Mouse_Y;
+            OrbitCamera.Input.Rotation.x = UserRigInput.Mouse_X;
+            OrbitCamera.Input.Rotation.y = UserRigInput.Mouse_Y;
         }
         else
         {
@@ -211,7 +211,7 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     private void StateShowUpdate()
     {
-        if (!_dragging && RigInput.IsDragging)
+        if (!_dragging && UserRigInput.ToggleFreeLook)
         {
             _dragging = true;
             OrbitCamera.Input.CursorLocked = true;
@@ -228,7 +228,7 @@ public class CameraManager : MonoBehaviour
                 SetDefaultCam();
             }
         }
-        if (_dragging && !RigInput.IsDragging)
+        if (_dragging && !UserRigInput.ToggleFreeLook)
         {
             _dragging = false;
             OrbitCamera.Input.CursorLocked = false;
@@ -236,8 +236,8 @@ public class CameraManager : MonoBehaviour
 
         if (_dragging)
         {
-            OrbitCamera.Input.Rotation.x = RigInput.Mouse_X;
-            OrbitCamera.Input.Rotation.y = RigInput.Mouse_Y;
+            OrbitCamera.Input.Rotation.x = UserRigInput.Mouse_X;
+            OrbitCamera.Input.Rotation.y = UserRigInput.Mouse_Y;
         }
         else
         {

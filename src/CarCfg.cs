@@ -18,6 +18,8 @@ public static class CarCfg
         Brake, Brake_CurrencyType, Brake_CurrencyCount
     }
 
+    public enum CarType { Common1 }
+
     private static string ConfigFile = @"Config/Car.csv";
 
     public static float AttributeLimit_Power = 800.0f;
@@ -336,7 +338,7 @@ public static class CarCfg
     }
 
     /// <summary>
-    /// Rating = 1 + 5 × (0.5·power + 0.3·topSpeed + 0.2·brake). Each part is scaled from the first
+    /// Rating = 1 + 4 × (0.5·power + 0.3·topSpeed + 0.2·brake). Each part is scaled from the first
     /// car's lowest level to the last car's highest level.
     /// </summary>
     public static float GetRating(CarArchive carArchive)
@@ -368,9 +370,9 @@ public static class CarCfg
         float brakeRate = ((float)brake[carArchive.BrakeIndex] - firstBrake[0]) / (lastBrake[lastBrake.Count - 1] - firstBrake[0]);
 
         float carRating = powerRate * 0.5f + topSpeedRate * 0.3f + brakeRate * 0.2f;
-        // With example weighted rates of 0.4, the rating is 1 + 0.4 × 5 = 3.0. The top car at full
-        // level reaches 6.0, not 5.0.
-        carRating = 1.0f + carRating * 5.0f;
+        // With example weighted rates of 0.4, the rating is 1 + 0.4 × 4 = 2.6. The top car at full
+        // level reaches 5.0.
+        carRating = 1.0f + carRating * 4.0f;
 
         return carRating;
     }

@@ -473,7 +473,7 @@ public class CarEffectManager : MonoBehaviour
             return;
         }
 
-        if (_car.CurInput.Back < 0.01f || _car.CurStatus.Speed < (_car.CurAttribute.SpeedMin + 0.1f))
+        if (_car.CurInput.Back >= 0.01f && _car.CurStatus.Speed >= (_car.CurAttribute.SpeedMin + 0.1f))
         {
 			_FLWheelSkidmarkIntensity = Mathf.Lerp(_FLWheelSkidmarkIntensity, 1, Time.deltaTime);
 			_lastFLWheelSkidmarkIndex = _cpFxTyreSkidmark.AddSkidMark(_FLWheelSkidPoint, _FLWheelSkidNormal, 0, _lastFLWheelSkidmarkIndex);

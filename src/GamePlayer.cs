@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Base.Logic.Gameplay;
 using Base;
 
 /// <summary>
@@ -146,6 +145,7 @@ public class GamePlayer : MonoBehaviour
 
     public void Continue()
     {
+        _tempRealtimeSinceStartup = Time.realtimeSinceStartup;
         _started = true;
     }
 
@@ -172,8 +172,8 @@ public class GamePlayer : MonoBehaviour
 
         if (AreaManager.Instance.HasCountdown)
         {
-            // Paused time is not subtracted from the countdown only because the clock resets in
-            // Play; Continue does not reset it.
+            // Paused time is not subtracted from the countdown, because Play and Continue reset the
+            // clock.
             float deltaTime = Time.realtimeSinceStartup - _tempRealtimeSinceStartup;
             _tempRealtimeSinceStartup = Time.realtimeSinceStartup;
             PassCountdown -= deltaTime;
@@ -182,9 +182,8 @@ public class GamePlayer : MonoBehaviour
             {
                 if (GameOverEvent != null)
                 {
-                    // HasCountdown is already true inside this branch, so this always reports
-                    // Failed_PassCountdown.
-                    if (AreaManager.Instance.HasTerminalPoint || AreaManager.Instance.HasCheckPoint || AreaManager.Instance.HasCountdown)
+                    // A countdown with neither checkpoints nor a terminal ends the run as Finished.
+                    if (AreaManager.Instance.HasTerminalPoint || AreaManager.Instance.HasCheckPoint)
                         GameOverEvent(GameOverType.Failed_PassCountdown, null);
                     else
                         GameOverEvent(GameOverType.Finished, null);

@@ -39,9 +39,10 @@ public class LoadAssetTask:Task
                      task.OnLoadAssetAsyncCompleted(lor.Obj);
                  }, this);
                 break;
-            // Any type other than Bundle or Resource starts no load, so such a task never
-            // completes.
+            // A GameObject asset is loaded the way a Resource is; Synchronized starts no load, so
+            // such a task never completes.
             case AssetType.Resource:
+            case AssetType.GameObject:
                 _loadRequest = Core.AssetMgr.LoadResourcesAsync(_level,_result.AssetName, (LoadObjectResult lor) =>
                  {
                      var task = (lor.AsyncState as LoadAssetTask);

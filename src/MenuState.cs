@@ -115,7 +115,7 @@ public class MenuState : Base.State
             {
                 obj.AssetID = id;
             }
-            obj.AssetName = "Car/" + cfg[(int)CarCfg.cell.asset];
+            obj.AssetName = "Car/" + cfg[(int)CarCfg.Key.AssetName];
             CarArchiveObjList.Add(obj);
 
             if (archive != null && obj.AssetID == archive.AssetID)
@@ -242,9 +242,9 @@ public class MenuState : Base.State
             createCarTask.CarCreatedEvent = MenuState_OnCarCreated;
 
             IDictionary<int, object> cfg = CarCfg.GetCfg(carArchive.AssetID);
-            createCarTask.Setting = CarCfg.GetNPCCarSetting((string)cfg[(int)CarCfg.cell.asset]);
+            createCarTask.Setting = CarCfg.GetNPCCarSetting((string)cfg[(int)CarCfg.Key.AssetName]);
             createCarTask.Setting.IsPlayer = true;
-            createCarTask.Setting.ControlType = CarSetting.CarControlType.RacerUser;
+            createCarTask.Setting.ControlType = CarSetting.CarControlType.UserRacer;
 
             _taskMgr.AddTask(createCarTask);
         }
@@ -263,8 +263,7 @@ public class MenuState : Base.State
         if (index != -1)
             targetsceneAssetName = MenuSceneName.Substring(index + 1);
 
-        // The lookup runs only when the object is already set, which refreshes the reference.
-        if (ObjSceneGarage != null)
+        if (ObjSceneGarage == null)
         {
             ObjSceneGarage = GameObject.Find(targetsceneAssetName);
         }
@@ -326,7 +325,7 @@ public class MenuState : Base.State
             }
         }
 
-        if (playerID != (int)cfg[(int)CarCfg.cell.ID])
+        if (playerID != (int)cfg[(int)CarCfg.Key.AssetID])
         {
             car.ThisTransform.gameObject.SetActive(false);
         }

@@ -26,7 +26,7 @@ public class PlayState : Base.State
             setting.Attribute.Mass = 1500f;
             setting.Attribute.TopSpeed = 30f;
             setting.Attribute.Handling = 10f;
-            setting.ControlType = CarSetting.CarControlType.RacerUser;
+            setting.ControlType = CarSetting.CarControlType.UserRacer;
             CarManager.Instance.CreateCarAsync(setting, (CreateCarResult bcrr) =>
             {
                 Debug.Log("Completed!");

@@ -27,19 +27,19 @@ public class Roadway : MonoBehaviour
     }
 
     /// <summary>
-    /// Points are always added 5 units apart whatever dist is passed.
+    /// Points are added dist units apart.
     /// </summary>
     public void AddForwardLanePoint(float dist = 5)
     {
         for (int i = 0; i < ForwardLanes.Length; i++)
         {
-            ForwardLanes[i].AddForwardPoint(5);
+            ForwardLanes[i].AddForwardPoint(dist);
         }
 
         // Backward lanes run the other way, so extending the road's far end adds at their start.
         for (int i = 0; i < BackwardLanes.Length; i++)
         {
-            BackwardLanes[i].AddBackwardPoint(5);
+            BackwardLanes[i].AddBackwardPoint(dist);
         }
 
         // 更新端点连接
@@ -87,18 +87,18 @@ public class Roadway : MonoBehaviour
     }
 
     /// <summary>
-    /// Mirror of AddForwardLanePoint for the road's near end; dist is also ignored here.
+    /// Mirror of AddForwardLanePoint for the road's near end.
     /// </summary>
     public void AddBackwardLanePoint(float dist = 5)
     {
         for (int i = 0; i < ForwardLanes.Length; i++)
         {
-            ForwardLanes[i].AddBackwardPoint(5);
+            ForwardLanes[i].AddBackwardPoint(dist);
         }
 
         for (int i = 0; i < BackwardLanes.Length; i++)
         {
-            BackwardLanes[i].AddForwardPoint(5);
+            BackwardLanes[i].AddForwardPoint(dist);
         }
 
         // 更新端点连接

@@ -27,6 +27,7 @@ public class Test_AdMob : MonoBehaviour
     {
         _admobADS = new AdMobADS();
         Core.ADSMgr.RegisterADS(_admobADS);
+        Core.ADSMgr.StartRequest();
     }
 
     private void Update()

@@ -103,6 +103,11 @@ public class XluaScriptImpl : ScriptImpl
         }
 
         LuaTable table = _luaenv.Global.Get<LuaTable>(tableName);
+        LuaFunction func = table == null ? null : table.Get<LuaFunction>(functionName);
+        if (func != null)
+        {
+            func.Call(args);
+        }
     }
 
     public override System.Object GetProperty(string tableName, string propertyName)
@@ -124,5 +129,9 @@ public class XluaScriptImpl : ScriptImpl
         }
 
         LuaTable table = _luaenv.Global.Get<LuaTable>(tableName);
+        if (table != null)
+        {
+            table.Set(propertyName, value);
+        }
     }
 }
