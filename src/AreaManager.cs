@@ -387,12 +387,13 @@ public class AreaManager
         if (uid == PlayerUID)
         {
             _curSceneBlockIndex++;
-            // The first exits only move the index. From the second exit on, each exit adds one
-            // block at the far end and rolls the scene window forward.
+            // The first exits only move the index. From the second exit on, each exit adds the
+            // config row after the chain's last block at the far end and rolls the scene window
+            // forward.
             if (_curSceneBlockIndex > _initAddBlockIndex)
             {
                 //Block
-                int blockIndex = (_curSceneBlockIndex - 2) % UsingBlockCountMax;
+                int blockIndex = _curSceneBlockIndex - 2 + UsingBlockCountMax;
                 AddBlock(blockIndex);
 
                 //Scene

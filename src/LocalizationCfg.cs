@@ -33,9 +33,7 @@ public static class LocalizationCfg
         for (int i = 0; i < _content.Count; i++)
         {
             int y = -1;
-            int.TryParse(_content[i][0], out y);
-
-            if (id == y)
+            if (int.TryParse(_content[i][0], out y) && id == y)
             {
                 content = _content[i][(int)CurrentLanguage];
                 break;

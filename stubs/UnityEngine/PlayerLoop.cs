@@ -86,7 +86,7 @@ namespace UnityEngine
             while (stack.Count > 0)
             {
                 GameObject g = stack.Pop();
-                if (!g._activeSelf)
+                if (!g._activeSelf || g._destroyed)
                 {
                     continue;
                 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,7 +69,6 @@ public static class World
     {
         GameObject garage = new GameObject("Garage");
         garage.AddComponent<SceneSetting>();
-        garage.AddComponent<SceneOrbit>();
         Child(Child(Child(Child(Child(garage.transform, "Pivot"), "RotX"), "RotY"), "Scene"), "DP_Car");
         GameObject camera = Child(garage.transform, "MenuCamera").gameObject;
         camera.AddComponent<DepthOfField>();
@@ -131,5 +131,75 @@ public static class World
         }
         Child(block, "EndPoint").localPosition = new Vector3(0, 0, (points - 1) * spacing);
         return block;
+    }
+
+    /// <summary>
+    /// What the game logs (Debug and Lua print write to the console) while the action runs.
+    /// </summary>
+    public static string Log(System.Action action)
+    {
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>
+    /// An endless road as AreaManager.Init builds it from a scene already present: the scene root
+    /// "Area_1" holds count blocks ("Block_0"...) of the given length, the config names them in order,
+    /// the pass point assets are registered, and the car holders are set as App.Init sets them
+    /// (DP_NPC under the area root). Returns what Init called back with.
+    /// </summary>
+    public static CreateAreaResult Road(int count, float length, PassModeTemplate mode, params PassCfgInfo[] passes)
+    {
+        AreaManager.Instance.DestoryAll();
+        Transform startup = new GameObject("Startup").transform;
+        Game.App.DP_Player = Child(startup, "DP_Player");
+        Transform root = Child(Child(startup, "DP_Area"), "Root");
+        Game.App.DP_NPC = Child(root, "DP_NPC");
+        Transform scene = new GameObject("Area_1").transform;
+        scene.gameObject.AddComponent<SceneSetting>();
+        List<string> cfg = new List<string>();
+        for (int i = 0; i < count; i++)
+        {
+            Block(scene, "Block_" + i, 5, length / 4);
+            cfg.Add("Area_1/Block_" + i);
+        }
+        foreach (string name in new[] { "Null", "Check", "Terminal" })
+        {
+            GameObject point = new GameObject("FX_PassPoint_" + name);
+            point.AddComponent<BoxCollider>().size = new Vector3(16, 5, 1);
+            Resources.Register("Effect/FX_PassPoint_" + name, point);
+        }
+        CreateAreaResult done = null;
+        AreaManager.Instance.Init(root, cfg, mode, new List<PassCfgInfo>(passes), 0, result => done = result, null);
+        for (int i = 0; i < 30 && done == null; i++)
+        {
+            Drive(1);
+        }
+        return done;
+    }
+
+    /// <summary>
+    /// Frames of a started game: the player loop, Core.Update, then the cars and the area
+    /// (Game.OnIdle without the panels).
+    /// </summary>
+    public static void Drive(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            PlayerLoop.Frame(FrameTime);
+            Base.Core.Update();
+            CarManager.Instance.OnIdle();
+            AreaManager.Instance.OnIdle();
+        }
     }
 }

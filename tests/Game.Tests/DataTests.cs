@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using Base;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    private static void StartGame()
+    {
+        World.Startup(false);
+        World.Garage();
+        World.Frames(3);
+    }
+
+    private static PlayerData Player()
+    {
+        return (PlayerData)Framework.Model.GetData(PlayerData.ID);
+    }
+
+    // Job 7: free pays nothing, enough currency pays, too little with no SKU to buy fails; too little with a SKU leaves the purchase open.
+    [Fact]
+    public void PayChecksTheCurrencyThenTheStore()
+    {
+        World.Reset();
+        StartGame();
+        Player().Archive.CurrencyCopper = 300;
+        List<string> results = new List<string>();
+        System.Action<bool, int, int> done = (ok, type, count) => results.Add(ok + " " + type + " " + count);
+
+        Game.App.Pay((int)PlayerArchive.CurrencyType.Free, 10, done);
+        Assert.Empty(results);
+        Game.App.Pay((int)PlayerArchive.CurrencyType.Copper, 300, done);
+        Assert.Equal(new[] { "True 0 300" }, results);
+        Game.App.Pay((int)PlayerArchive.CurrencyType.Copper, 301, done);
+        Assert.Single(results);
+        Game.App.Pay((int)PlayerArchive.CurrencyType.ADS, 1, done);
+        Assert.Equal("False 3 1", results[1]);
+    }
+
+    // Job 8: archives round-trip, and the next start loads the saved archive instead of making a new one.
+    [Fact]
+    public void NextStartLoadsTheSavedArchive()
+    {
+        World.Reset();
+        StartGame();
+        PlayerData playerData = Player();
+        playerData.Archive.CurrencyGold = 7;
+        playerData.RefreshCar(new CarArchive { AssetID = 2, PaintColorIndex = 1, PaintColorHads = { 1, 1, 0 } });
+        App.SaveArchive(playerData.SaveKey, playerData.Archive);
+        PlayerArchive copy = App.UnSerialize<PlayerArchive>(App.Serialize(playerData.Archive));
+        Assert.Equal(2, App.UnSerialize<CarArchive>(copy.CarArchiveStrings[1]).AssetID);
+
+        PlayerLoop.Clear();
+        Game.App = new App();
+        StartGame();
+
+        Assert.Equal(7, Player().Archive.CurrencyGold);
+        Assert.Equal(2, Player().Archive.CarArchiveStrings.Count);
+        CarArchive current = ((CarData)Framework.Model.GetData(CarData.ID)).Archive;
+        Assert.Equal(2, current.AssetID);
+        Assert.Equal(1, current.PaintColorIndex);
+        Assert.Equal(new[] { 1, 1, 0 }, current.PaintColorHads);
+        Assert.Equal(1, ((MenuState)Game.App.GetState(MenuState.ID)).CarIndex);
+    }
+
+    // Job 9: texts per language, unknown id empty, and ChangeLanguage saves the language in the local archive.
+    [Fact]
+    public void ChangeLanguageSwitchesTextsAndSavesTheChoice()
+    {
+        World.Reset();
+        StartGame();
+
+        Assert.Equal("Ready, set, go!", LocalizationCfg.GetContent(1005));
+        LocalizationCfg.ChangeLanguage(LocalizationCfg.Key.Traditional_Chinese);
+        string text = LocalizationCfg.GetContent(1002);
+        LocalizationCfg.Key saved = App.LoadArchive<LocalArchive>("LocalData").Language;
+        LocalizationCfg.ChangeLanguage(LocalizationCfg.Key.English);
+
+        Assert.Equal("車庫", text);
+        Assert.Equal(LocalizationCfg.Key.Traditional_Chinese, saved);
+        Assert.Equal(string.Empty, LocalizationCfg.GetContent(9999));
+        Assert.Equal(string.Empty, LocalizationCfg.GetContent(0));
+    }
+
+    // Job 10: the car table parses colours and levels; unknown ids give an empty table.
+    [Fact]
+    public void CarCfgParsesColoursAndLevels()
+    {
+        World.Reset();
+        CarCfg.Init();
+        IDictionary<int, object> cfg = CarCfg.GetCfg(1);
+
+        Assert.Equal(new List<int> { 1, 2, 3 }, CarCfg.GetAssetIDs());
+        Assert.Equal("A light, quick starter car", cfg[(int)CarCfg.Key.Desc]);
+        List<Color> colours = (List<Color>)cfg[(int)CarCfg.Key.PaintColor];
+        Assert.Equal(4, colours.Count);
+        Assert.Equal(new Color(200 / 255f, 30 / 255f, 30 / 255f, 1f), colours[1]);
+        Assert.Equal(new List<int> { 200, 260, 320, 380 }, cfg[(int)CarCfg.Key.Power]);
+        Assert.Equal(new List<float> { 30, 34, 38, 42 }, cfg[(int)CarCfg.Key.TopSpeed]);
+        Assert.Equal(new List<int> { 0, 0, 0, 1 }, cfg[(int)CarCfg.Key.Brake_CurrencyType]);
+        Assert.Empty(CarCfg.GetCfg(99));
+    }
+
+    // Job 10: the player's setting clamps upgrade levels and uses the custom colour over the preset; NPCs get the traffic values.
+    [Fact]
+    public void CarSettingsComeFromTheArchiveAndTheTable()
+    {
+        World.Reset();
+        CarCfg.Init();
+        CarSetting preset = CarCfg.GetPlayerCarSetting(new CarArchive { AssetID = 2, PaintColorIndex = 1, PowerIndex = 9, TopSpeedIndex = 2 });
+        CarSetting custom = CarCfg.GetPlayerCarSetting(new CarArchive { AssetID = 2, PaintColorIndex = 1, PaintColor_b = 0.5f });
+        CarSetting npc = CarCfg.GetNPCCarSetting("Car_3");
+
+        Assert.Equal("Car/Car_2", preset.AssetName);
+        Assert.True(preset.IsPlayer);
+        Assert.Equal(new Color(30 / 255f, 160 / 255f, 60 / 255f, 1f), preset.PaintColor);
+        Assert.Equal(540f, preset.Attribute.Power);
+        Assert.Equal(52f, preset.Attribute.TopSpeed);
+        Assert.Equal(6000f, preset.Attribute.Brake);
+        Assert.Equal(new Color(0, 0, 0.5f, 1f), custom.PaintColor);
+        Assert.Null(CarCfg.GetPlayerCarSetting(new CarArchive { AssetID = 99 }));
+        Assert.Equal("Car/Car_3", npc.AssetName);
+        Assert.False(npc.IsPlayer);
+        Assert.Equal(Setting.NPCSpeedMax, npc.Attribute.TopSpeed);
+        Assert.Equal(Setting.NPCSpeedMin, npc.SpeedMin);
+    }
+
+    // Job 10: the rating runs from 1.0 (first car, lowest levels) to 5.0 (last car, highest levels); an unknown car rates 1.0.
+    [Theory]
+    [InlineData(1, 0, 1f)]
+    [InlineData(3, 3, 5f)]
+    [InlineData(99, 0, 1f)]
+    public void CarRatingStaysBetweenOneAndFive(int assetID, int level, float rating)
+    {
+        World.Reset();
+        CarCfg.Init();
+
+        CarArchive archive = new CarArchive { AssetID = assetID, PowerIndex = level, TopSpeedIndex = level, BrakeIndex = level };
+
+        Assert.Equal(rating, CarCfg.GetRating(archive), 4);
+    }
+
+    // Job 10: daily rewards by id, and the store's SKU and quantity columns as Startup reads them, with the SKU that covers a count.
+    [Fact]
+    public void DailyRewardAndStoreTablesAnswerByIdAndCount()
+    {
+        World.Reset();
+        DailyRewardCfg.Init();
+        StoreCfg.Init();
+
+        Assert.Equal(new List<int> { 1, 2, 3, 4, 5, 6, 7 }, DailyRewardCfg.GetIDs());
+        IDictionary<int, object> reward = DailyRewardCfg.GetCfg(7);
+        Assert.Equal(2, reward[(int)DailyRewardCfg.Key.RewardType]);
+        Assert.Equal(10, reward[(int)DailyRewardCfg.Key.RewardCount]);
+        Assert.Empty(DailyRewardCfg.GetCfg(8));
+        IDictionary<int, object> store = StoreCfg.GetCfg(StoreCfg.GetIDs()[3]);
+        Assert.Equal("com.car.silver.large", store[4]);
+        Assert.Equal(600, store[5]);
+        Assert.Equal("com.car.silver.small", StoreCfg.GetSkuIDWithStoreCount(1, 100, out int need));
+        Assert.Equal(199, need);
+        Assert.Equal("com.car.silver.large", StoreCfg.GetSkuIDWithStoreCount(1, 101, out need));
+        Assert.Equal(string.Empty, StoreCfg.GetSkuIDWithStoreCount(2, 301, out need));
+        Assert.Equal(0, need);
+    }
+}
