@@ -1,7 +1,6 @@
 public enum AreaCreateErrorCode
 {
     Success,
-    Failed,
 }
 
 public class CreateAreaResult

@@ -39,15 +39,13 @@ public class DynamicObject : MonoBehaviour
     }
 
     /// <summary>
-    /// A box in world space, swept Distance along Direction (0 means the box itself).
+    /// A box in world space.
     /// </summary>
     public struct CastRegion
     {
         public Vector3 Center;
         public Vector3 HalfExtents;
         public Quaternion Orientation;
-        public Vector3 Direction;
-        public float Distance;
     }
 
     public static string[] PhysicsCastLayerNames = new string[] { "Car", "Player", "MarkPoint", "Default" };
@@ -237,7 +235,7 @@ public class DynamicObject : MonoBehaviour
 
     public List<RaycastHit> DetectRegion(CastRegion region, string[] layerNames)
     {
-        RaycastHit[] hits = Physics.BoxCastAll(region.Center, region.HalfExtents, region.Direction, region.Orientation, region.Distance, LayerMask.GetMask(layerNames));
+        RaycastHit[] hits = Physics.BoxCastAll(region.Center, region.HalfExtents, region.Orientation * Vector3.forward, region.Orientation, 0, LayerMask.GetMask(layerNames));
         List<RaycastHit> result = new List<RaycastHit>();
         for (int i = 0; i < hits.Length; ++i)
         {
@@ -256,8 +254,6 @@ public class DynamicObject : MonoBehaviour
         region.Center = position + rotation * local;
         region.HalfExtents = new Vector3(width * laneWidth * 0.5f, ObjBounds.extents.y, ObjBounds.extents.z);
         region.Orientation = rotation;
-        region.Direction = rotation * Vector3.forward;
-        region.Distance = 0;
     }
 
     private void MoveAlongRoadway(float distance)

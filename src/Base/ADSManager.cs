@@ -28,82 +28,114 @@ namespace Base
         public bool RequestInterstitialOn = true;
         public bool RequestRewardedVideoOn = true;
 
-        private List<ADS> _ads = new List<ADS>();
+        private Dictionary<int, ADS> _ads = new Dictionary<int, ADS>();
 
+        /// <summary>
+        /// An ad registered under an id already in use replaces the one before it, which is
+        /// unregistered first.
+        /// </summary>
         public void RegisterADS(ADS ads)
         {
-            _ads.Add(ads);
+            ADS old = Get(ads.Id);
+            if (old != null)
+            {
+                old.OnUnregister();
+            }
+
+            _ads[ads.Id] = ads;
             ads.OnRegister(this);
         }
 
         public void StartRequest()
         {
-            for (int i = 0; i < _ads.Count; i++)
+            foreach (ADS ads in _ads.Values)
             {
-                _ads[i].StartRequest();
+                ads.StartRequest();
             }
         }
 
         public void Update()
         {
-            for (int i = 0; i < _ads.Count; i++)
+            foreach (ADS ads in new List<ADS>(_ads.Values))
             {
-                _ads[i].Update();
+                ads.Update();
             }
         }
 
         public bool IsBannerAdReady(int adsID)
         {
-            return _ads.Exists(a => a.Id == adsID && a.IsBannerAdReady);
+            ADS ads = Get(adsID);
+            return ads != null && ads.IsBannerAdReady;
         }
 
         public void PlayBannerAd(int adsID)
         {
-            ForEach(adsID, a => a.PlayBannerAd());
+            ADS ads = Get(adsID);
+            if (ads != null)
+            {
+                ads.PlayBannerAd();
+            }
         }
 
         public void StopBannerAd(int adsID)
         {
-            ForEach(adsID, a => a.StopBannerAd());
+            ADS ads = Get(adsID);
+            if (ads != null)
+            {
+                ads.StopBannerAd();
+            }
         }
 
         public bool IsInterstitialAdReady(int adsID)
         {
-            return _ads.Exists(a => a.Id == adsID && a.IsInterstitialAdReady);
+            ADS ads = Get(adsID);
+            return ads != null && ads.IsInterstitialAdReady;
         }
 
         public void PlayInterstitialAd(int adsID)
         {
-            ForEach(adsID, a => a.PlayInterstitialAd());
+            ADS ads = Get(adsID);
+            if (ads != null)
+            {
+                ads.PlayInterstitialAd();
+            }
         }
 
         public bool IsVideoAdReady(int adsID)
         {
-            return _ads.Exists(a => a.Id == adsID && a.IsVideoAdReady);
+            ADS ads = Get(adsID);
+            return ads != null && ads.IsVideoAdReady;
         }
 
         public void PlayVideoAd(int adsID)
         {
-            ForEach(adsID, a => a.PlayVideoAd());
+            ADS ads = Get(adsID);
+            if (ads != null)
+            {
+                ads.PlayVideoAd();
+            }
         }
 
         public bool IsRewardedVideoAdReady(int adsID)
         {
-            return _ads.Exists(a => a.Id == adsID && a.IsRewardedVideoAdReady);
+            ADS ads = Get(adsID);
+            return ads != null && ads.IsRewardedVideoAdReady;
         }
 
         public void PlayRewardedVideoAd(int adsID, Action<int> callback)
         {
-            ForEach(adsID, a => a.PlayRewardedVideoAd(callback));
+            ADS ads = Get(adsID);
+            if (ads != null)
+            {
+                ads.PlayRewardedVideoAd(callback);
+            }
         }
 
-        private void ForEach(int adsID, Action<ADS> action)
+        private ADS Get(int adsID)
         {
-            List<ADS> ads = _ads.FindAll(a => a.Id == adsID);
-            for (int i = 0; i < ads.Count; i++)
-            {
-                action(ads[i]);
-            }
+            ADS ads;
+            _ads.TryGetValue(adsID, out ads);
+            return ads;
         }
     }
 

@@ -36,7 +36,6 @@ namespace Base
     {
         public int ResponseCode { get; set; }
         public object AsyncState { get; set; }
-        public string SceneName { get; set; }
     }
 
     /// <summary>
@@ -58,7 +57,6 @@ namespace Base
         private class SceneRequest
         {
             public AsyncOperation Operation;
-            public string SceneName;
             public Action<LoadSceneResult> Callback;
             public object State;
             public AsyncRequest Request;
@@ -94,7 +92,6 @@ namespace Base
         {
             SceneRequest load = new SceneRequest();
             load.Operation = SceneManager.LoadSceneAsync(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
-            load.SceneName = sceneName;
             load.Callback = callback;
             load.State = state;
             load.Request = new AsyncRequest();
@@ -139,7 +136,6 @@ namespace Base
                 // A null operation means there is no such scene.
                 result.ResponseCode = load.Operation != null ? ResponseStatus.OK : 1;
                 result.AsyncState = load.State;
-                result.SceneName = load.SceneName;
                 load.Request.Progress = 1f;
                 load.Request.IsDone = true;
                 if (load.Callback != null)

@@ -15,10 +15,10 @@ namespace Base
     /// </summary>
     public static class Core
     {
-        public static ADSManager ADSMgr { get; private set; } = new ADSManager();
-        public static IAPManager IAPMgr { get; private set; } = new IAPManager();
-        public static AssetManager AssetMgr { get; private set; } = new AssetManager();
-        public static PoolManager PoolMgr { get; private set; } = new PoolManager();
+        public static ADSManager ADSMgr { get; } = new ADSManager();
+        public static IAPManager IAPMgr { get; } = new IAPManager();
+        public static AssetManager AssetMgr { get; } = new AssetManager();
+        public static PoolManager PoolMgr { get; } = new PoolManager();
         public static ScriptImpl ScriptImpl { get; private set; }
 
         private static CoreSetting _setting;

@@ -13,19 +13,29 @@ namespace Base
             public string Price;
         }
 
-        private List<IAP> _iaps = new List<IAP>();
+        private Dictionary<int, IAP> _iaps = new Dictionary<int, IAP>();
 
+        /// <summary>
+        /// An IAP registered under an id already in use replaces the one before it, which is
+        /// unregistered first.
+        /// </summary>
         public void RegisterIAP(IAP iap, List<string> skuIDs, List<int> skuTypes)
         {
-            _iaps.Add(iap);
+            IAP old;
+            if (_iaps.TryGetValue(iap.Id, out old))
+            {
+                old.OnUnregister();
+            }
+
+            _iaps[iap.Id] = iap;
             iap.OnRegister(skuIDs, skuTypes);
         }
 
         public void Update()
         {
-            for (int i = 0; i < _iaps.Count; i++)
+            foreach (IAP iap in new List<IAP>(_iaps.Values))
             {
-                _iaps[i].Update();
+                iap.Update();
             }
         }
     }

@@ -14,7 +14,6 @@ namespace Base
         private Task _current;
         private bool _start;
         private int _finished;
-        private int _total;
 
         public TaskManager()
         {
@@ -33,11 +32,9 @@ namespace Base
             if (_tasks.Count == 0)
             {
                 _finished = 0;
-                _total = 0;
             }
 
             _tasks.Add(task);
-            _total++;
             Request.IsDone = false;
         }
 
@@ -87,7 +84,6 @@ namespace Base
             _tasks.Clear();
             _current = null;
             _finished = 0;
-            _total = 0;
             for (int i = 0; i < tasks.Count; i++)
             {
                 tasks[i].Stop();
@@ -105,13 +101,14 @@ namespace Base
         /// </summary>
         public float GetCurTaskProgress()
         {
-            if (_total == 0)
+            int total = _finished + _tasks.Count;
+            if (total == 0)
             {
                 return 0f;
             }
 
             float current = _current != null ? _current.Request.Progress : 0f;
-            return (_finished + current) / _total;
+            return (_finished + current) / total;
         }
     }
 }

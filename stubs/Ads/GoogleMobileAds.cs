@@ -53,9 +53,6 @@ namespace GoogleMobileAds.Api
     // Events no stand-in ad raises (nothing fails, nobody leaves the app; a banner never opens) drop their handlers.
     public class BannerView
     {
-        internal bool Shown;
-        internal bool Destroyed;
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
@@ -68,28 +65,23 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            // A loaded banner shows itself, as the SDK's does.
             AdEvents.Post(() =>
             {
-                Shown = !Destroyed;
                 AdEvents.Raise(OnAdLoaded, this);
             });
         }
 
+        // Nothing is drawn here, so showing, hiding and destroying a banner change nothing.
         public void Show()
         {
-            Shown = !Destroyed;
         }
 
         public void Hide()
         {
-            Shown = false;
         }
 
         public void Destroy()
         {
-            Shown = false;
-            Destroyed = true;
         }
     }
 

@@ -60,7 +60,8 @@ namespace UnityEngine.Purchasing
         internal Product(string id, ProductType type)
         {
             definition = new ProductDefinition(id);
-            metadata = new ProductMetadata("$0.99", id, type.ToString());
+            // No store answers here, so there is no localised price.
+            metadata = new ProductMetadata(string.Empty, id, type.ToString());
             availableToPurchase = true;
         }
 

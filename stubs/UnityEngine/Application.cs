@@ -58,8 +58,15 @@ namespace UnityEngine
         }
 
         // The output folder, without a trailing slash.
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => dataPath + "/StreamingAssets";
+        internal static string dataPath
+        {
+            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
+        }
+
+        public static string streamingAssetsPath
+        {
+            get { return dataPath + "/StreamingAssets"; }
+        }
 
         public static string persistentDataPath
         {
@@ -72,7 +79,10 @@ namespace UnityEngine
         }
 
         [Obsolete("Use SceneManager.LoadScene")]
-        public static void LoadLevel(string name) => SceneManager.LoadScene(name, LoadSceneMode.Single);
+        public static void LoadLevel(string name)
+        {
+            SceneManager.LoadScene(name, LoadSceneMode.Single);
+        }
     }
 
     public enum ScreenOrientation
@@ -91,22 +101,54 @@ namespace UnityEngine
 
     public sealed class Screen
     {
-        public static int width => 1920;
-        public static int height => 1080;
-        public static ScreenOrientation orientation => ScreenOrientation.LandscapeLeft;
+        public static int width
+        {
+            get { return 1920; }
+        }
+
+        public static int height
+        {
+            get { return 1080; }
+        }
+
+        public static ScreenOrientation orientation
+        {
+            get { return ScreenOrientation.LandscapeLeft; }
+        }
+
         public static int sleepTimeout { get; set; }
     }
 
     // One line per message on the console.
     public sealed class Debug
     {
-        public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void Log(object message)
+        {
+            Console.Out.WriteLine(message);
+        }
 
-        public static void LogException(Exception exception)
+        public static void LogWarning(object message)
+        {
+            Console.Out.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Out.WriteLine("Error: " + message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Log(string.Format(format, args));
+        }
+
+        public static void LogErrorFormat(string format, params object[] args)
+        {
+            LogError(string.Format(format, args));
+        }
+
+        // For exceptions thrown by the game's scripts inside the player loop.
+        internal static void LogException(Exception exception)
         {
             string where = exception.StackTrace == null ? string.Empty : " " + exception.StackTrace.Split('\n')[0].Trim();
             LogError(exception.GetType().FullName + ": " + exception.Message + where);
@@ -116,8 +158,15 @@ namespace UnityEngine
     // Immediate-mode GUI with nobody to click: buttons report no click, toggles keep their value.
     public class GUI
     {
-        public static bool Button(Rect position, string text) => false;
-        public static bool Toggle(Rect position, bool value, string text) => value;
+        public static bool Button(Rect position, string text)
+        {
+            return false;
+        }
+
+        public static bool Toggle(Rect position, bool value, string text)
+        {
+            return value;
+        }
 
         public static void Label(Rect position, string text)
         {

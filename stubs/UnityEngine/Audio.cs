@@ -18,19 +18,60 @@ namespace UnityEngine
         [SerializeField]
         private AudioClip _clip;
 
-        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
-        public float pitch { get => _pitch; set => _pitch = value; }
-        public bool mute { get => _mute; set => _mute = value; }
-        public bool loop { get => _loop; set => _loop = value; }
-        public bool playOnAwake { get => _playOnAwake; set => _playOnAwake = value; }
-        public float maxDistance { get => _maxDistance; set => _maxDistance = value; }
-        public AudioClip clip { get => _clip; set => _clip = value; }
+        public float volume
+        {
+            get { return _volume; }
+            set { _volume = Mathf.Clamp01(value); }
+        }
+
+        public float pitch
+        {
+            get { return _pitch; }
+            set { _pitch = value; }
+        }
+
+        public bool mute
+        {
+            get { return _mute; }
+            set { _mute = value; }
+        }
+
+        public bool loop
+        {
+            get { return _loop; }
+            set { _loop = value; }
+        }
+
+        public bool playOnAwake
+        {
+            get { return _playOnAwake; }
+            set { _playOnAwake = value; }
+        }
+
+        public float maxDistance
+        {
+            get { return _maxDistance; }
+            set { _maxDistance = value; }
+        }
+
+        public AudioClip clip
+        {
+            get { return _clip; }
+            set { _clip = value; }
+        }
 
         // Playing from Play until Stop.
         public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
     }
 
     public sealed class AudioClip : Object

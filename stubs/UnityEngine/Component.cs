@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -11,15 +9,36 @@ namespace UnityEngine
         internal bool _started;
         internal bool _live;
 
-        public Transform transform => _gameObject.transform;
-        public GameObject gameObject => _gameObject;
-        public override string name { get => _gameObject == null ? _name : _gameObject.name; set => _gameObject.name = value; }
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
+        public Transform transform
+        {
+            get { return _gameObject.transform; }
+        }
 
-        public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
+        public GameObject gameObject
+        {
+            get { return _gameObject; }
+        }
+
+        public override string name
+        {
+            get { return _gameObject == null ? _name : _gameObject.name; }
+            set { _gameObject.name = value; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return _gameObject.GetComponent<T>();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return _gameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return _gameObject.GetComponentsInChildren<T>();
+        }
     }
 
     public class Behaviour : Component
@@ -30,7 +49,7 @@ namespace UnityEngine
         // OnEnable/OnDisable follow a change while the object is live.
         public bool enabled
         {
-            get => _enabled;
+            get { return _enabled; }
             set
             {
                 if (value == _enabled)

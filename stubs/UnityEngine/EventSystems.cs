@@ -6,10 +6,20 @@ namespace UnityEngine.EventSystems
         private static EventSystem _current;
 
         // Always there (a plain object outside the scene); no pointer is ever over the UI.
-        public static EventSystem current => _current ?? (_current = new EventSystem());
+        public static EventSystem current
+        {
+            get { return _current ?? (_current = new EventSystem()); }
+        }
 
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
+        public bool IsPointerOverGameObject()
+        {
+            return false;
+        }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return false;
+        }
     }
 
     public class PointerEventData
@@ -21,31 +31,27 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }

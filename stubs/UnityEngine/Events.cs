@@ -11,8 +11,10 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> _calls = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) => _calls.Add(call);
-        public void RemoveListener(UnityAction call) => _calls.Remove(call);
+        public void AddListener(UnityAction call)
+        {
+            _calls.Add(call);
+        }
 
         public void Invoke()
         {
@@ -27,10 +29,17 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
 
-        public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
+        public void AddListener(UnityAction<T0> call)
+        {
+            _calls.Add(call);
+        }
 
-        public void Invoke(T0 arg0)
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            _calls.Remove(call);
+        }
+
+        internal void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in _calls.ToArray())
             {

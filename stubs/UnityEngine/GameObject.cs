@@ -29,11 +29,23 @@ namespace UnityEngine
             }
         }
 
-        public Transform transform => _transform;
+        public Transform transform
+        {
+            get { return _transform; }
+        }
+
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool activeSelf => _activeSelf;
-        public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+        }
+
+        internal bool activeInHierarchy
+        {
+            get { return _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy); }
+        }
 
         // Active in the hierarchy, not destroyed, and under a scene root (not an asset).
         internal bool IsLive
@@ -80,19 +92,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T GetComponentInChildren<T>()
+        internal T GetComponentInChildren<T>()
         {
             T[] found = GetComponentsInChildren<T>();
             return found.Length > 0 ? found[0] : default(T);
@@ -127,9 +127,13 @@ namespace UnityEngine
             }
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
 
-        // Awake and OnEnable run at once when the object is live, else when it first becomes live.
+        // Awake and OnEnable run at once when the object is live, else when it first becomes live. Main.lua
+        // calls this one.
         public Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -143,7 +147,7 @@ namespace UnityEngine
         }
 
         // Active scene objects only; the path matches the end of an object's path
-        // ("Canvas/Panels" finds "Startup/GUIRoot/Canvas/Panels"); a leading "/" anchors it at a root.
+        // ("Canvas/Panels" finds "Startup/GUIRoot/Canvas/Panels").
         public static GameObject Find(string name)
         {
             string[] parts = name.Split('/');
@@ -161,10 +165,6 @@ namespace UnityEngine
         {
             for (int i = parts.Length - 1; i >= 0; i--)
             {
-                if (i == 0 && parts[0].Length == 0 && parts.Length > 1)
-                {
-                    return t == null;
-                }
                 if (t == null || t.name != parts[i])
                 {
                     return false;

@@ -5,10 +5,22 @@ namespace UnityEngine
     {
         private static Touch[] _touches = new Touch[0];
 
-        // No touches unless a host sets them.
-        public static Touch[] touches { get => (Touch[])_touches.Clone(); set => _touches = (Touch[])value.Clone(); }
-        public static int touchCount => _touches.Length;
-        public static Touch GetTouch(int index) => _touches[index];
+        // No touches unless a host sets them; the game reads them through touchCount and GetTouch.
+        public static Touch[] touches
+        {
+            set { _touches = value; }
+        }
+
+        public static int touchCount
+        {
+            get { return _touches.Length; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return _touches[index];
+        }
+
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): vectors, quaternions, colours, rects, bounds, Mathf, Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -15,7 +14,10 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 zero
+        {
+            get { return new Vector2(0, 0); }
+        }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
@@ -23,10 +25,15 @@ namespace UnityEngine
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
 
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+        public static implicit operator Vector2(Vector3 v)
+        {
+            return new Vector2(v.x, v.y);
+        }
 
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+        public static implicit operator Vector3(Vector2 v)
+        {
+            return new Vector3(v.x, v.y, 0);
+        }
     }
 
     public struct Vector3
@@ -42,33 +49,95 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero => new Vector3(0, 0, 0);
-        public static Vector3 one => new Vector3(1, 1, 1);
-        public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
-        public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
+        public static Vector3 zero
+        {
+            get { return new Vector3(0, 0, 0); }
+        }
 
-        public float sqrMagnitude => x * x + y * y + z * z;
-        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        public static Vector3 one
+        {
+            get { return new Vector3(1, 1, 1); }
+        }
+
+        public static Vector3 up
+        {
+            get { return new Vector3(0, 1, 0); }
+        }
+
+        public static Vector3 down
+        {
+            get { return new Vector3(0, -1, 0); }
+        }
+
+        public static Vector3 left
+        {
+            get { return new Vector3(-1, 0, 0); }
+        }
+
+        public static Vector3 right
+        {
+            get { return new Vector3(1, 0, 0); }
+        }
+
+        public static Vector3 forward
+        {
+            get { return new Vector3(0, 0, 1); }
+        }
+
+        public static Vector3 back
+        {
+            get { return new Vector3(0, 0, -1); }
+        }
+
+        internal float sqrMagnitude
+        {
+            get { return x * x + y * y + z * z; }
+        }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(x * x + y * y + z * z); }
+        }
 
         public Vector3 normalized
         {
             get
             {
                 float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
+                return m > 1e-5f ? new Vector3(x / m, y / m, z / m) : zero;
             }
         }
 
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-        public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+        // Zero when closer to it than 1e-5, as Unity's == compares.
+        internal bool IsNearZero
+        {
+            get { return sqrMagnitude < 1e-10f; }
+        }
+
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        }
+
+        public static float Distance(Vector3 a, Vector3 b)
+        {
+            return (a - b).magnitude;
+        }
+
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        }
+
+        internal static Vector3 Min(Vector3 a, Vector3 b)
+        {
+            return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
+        }
+
+        internal static Vector3 Max(Vector3 a, Vector3 b)
+        {
+            return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+        }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -76,27 +145,44 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        // Equal when closer than 1e-5, as in Unity.
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public static Vector3 operator +(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        }
 
-        public override bool Equals(object other) => other is Vector3 v && x == v.x && y == v.y && z == v.z;
-        public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+        public static Vector3 operator -(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        }
+
+        public static Vector3 operator -(Vector3 a)
+        {
+            return new Vector3(-a.x, -a.y, -a.z);
+        }
+
+        public static Vector3 operator *(Vector3 a, float d)
+        {
+            return new Vector3(a.x * d, a.y * d, a.z * d);
+        }
+
+        // Tests compare vectors with Assert.Equal.
+        public override bool Equals(object other)
+        {
+            return other is Vector3 v && x == v.x && y == v.y && z == v.z;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(x, y, z);
+        }
     }
 
     public struct Vector4
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        internal float x;
+        internal float y;
+        internal float z;
+        internal float w;
 
         public Vector4(float x, float y, float z, float w)
         {
@@ -106,18 +192,21 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Vector4 zero => new Vector4(0, 0, 0, 0);
+        public static Vector4 zero
+        {
+            get { return new Vector4(0, 0, 0, 0); }
+        }
     }
 
     // Left-handed, degrees; Euler angles are applied Z, then X, then Y.
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        internal float x;
+        internal float y;
+        internal float z;
+        internal float w;
 
-        public Quaternion(float x, float y, float z, float w)
+        internal Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -125,16 +214,22 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity
+        {
+            get { return new Quaternion(0, 0, 0, 1); }
+        }
 
         public static Quaternion Euler(float x, float y, float z)
         {
-            return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
+            return Multiply(Multiply(Axis(0, 1, 0, y), Axis(1, 0, 0, x)), Axis(0, 0, 1, z));
         }
 
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+        public static Quaternion Euler(Vector3 euler)
+        {
+            return Euler(euler.x, euler.y, euler.z);
+        }
 
-        static Quaternion Axis(float ax, float ay, float az, float degrees)
+        private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
             double half = degrees * Math.PI / 360.0;
             float s = (float)Math.Sin(half);
@@ -168,7 +263,7 @@ namespace UnityEngine
             }
         }
 
-        static float Wrap(double radians)
+        private static float Wrap(double radians)
         {
             float d = (float)(radians * 180.0 / Math.PI) % 360f;
             if (d < 0)
@@ -178,12 +273,15 @@ namespace UnityEngine
             return d >= 360f || d == 0 ? 0 : d;
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            return LookRotation(forward, Vector3.up);
+        }
 
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
-            if (f == Vector3.zero)
+            if (f.IsNearZero)
             {
                 return identity;
             }
@@ -199,7 +297,7 @@ namespace UnityEngine
             return FromBasis(r, u, f);
         }
 
-        static Quaternion FromBasis(Vector3 a, Vector3 b, Vector3 c)
+        private static Quaternion FromBasis(Vector3 a, Vector3 b, Vector3 c)
         {
             float m00 = a.x, m01 = b.x, m02 = c.x, m10 = a.y, m11 = b.y, m12 = c.y, m20 = a.z, m21 = b.z, m22 = c.z;
             float trace = m00 + m11 + m22;
@@ -236,13 +334,14 @@ namespace UnityEngine
             return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
-        public static Quaternion Inverse(Quaternion q)
+        internal static Quaternion Inverse(Quaternion q)
         {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public static Quaternion operator *(Quaternion a, Quaternion b)
+        // The rotation b followed by a.
+        internal static Quaternion Multiply(Quaternion a, Quaternion b)
         {
             return new Quaternion(
                 a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -257,16 +356,14 @@ namespace UnityEngine
             Vector3 t = Vector3.Cross(u, v) * 2;
             return v + t * q.w + Vector3.Cross(u, t);
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
+        internal float r;
+        internal float g;
+        internal float b;
+        internal float a;
 
         public Color(float r, float g, float b, float a)
         {
@@ -276,27 +373,28 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color blue => new Color(0, 0, 1, 1);
-        public static Color white => new Color(1, 1, 1, 1);
+        public static Color red
+        {
+            get { return new Color(1, 0, 0, 1); }
+        }
 
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        public static Color blue
+        {
+            get { return new Color(0, 0, 1, 1); }
+        }
+
+        public static Color white
+        {
+            get { return new Color(1, 1, 1, 1); }
+        }
     }
 
+    // Only passed to GUI, which draws nothing, so nothing is kept.
     public struct Rect
     {
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
-
-        public float x { get; set; }
-        public float y { get; set; }
-        public float width { get; set; }
-        public float height { get; set; }
     }
 
     public struct Bounds
@@ -310,46 +408,94 @@ namespace UnityEngine
             _extents = size * 0.5f;
         }
 
-        public Vector3 center { get => _center; set => _center = value; }
-        public Vector3 size { get => _extents * 2; set => _extents = value * 0.5f; }
-        public Vector3 extents { get => _extents; set => _extents = value; }
-        public Vector3 min => _center - _extents;
-        public Vector3 max => _center + _extents;
+        public Vector3 center
+        {
+            get { return _center; }
+        }
 
-        public bool Intersects(Bounds b)
+        public Vector3 size
+        {
+            get { return _extents * 2; }
+        }
+
+        public Vector3 extents
+        {
+            get { return _extents; }
+        }
+
+        internal Vector3 min
+        {
+            get { return _center - _extents; }
+        }
+
+        internal Vector3 max
+        {
+            get { return _center + _extents; }
+        }
+
+        internal bool Intersects(Bounds b)
         {
             Vector3 a0 = min, a1 = max, b0 = b.min, b1 = b.max;
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
 
-        public void Encapsulate(Vector3 point)
+        internal void Encapsulate(Vector3 point)
         {
             Vector3 lo = Vector3.Min(min, point), hi = Vector3.Max(max, point);
             _center = (lo + hi) * 0.5f;
             _extents = (hi - lo) * 0.5f;
         }
 
-        public void Encapsulate(Bounds bounds)
+        internal void Encapsulate(Bounds bounds)
         {
             Encapsulate(bounds.min);
             Encapsulate(bounds.max);
         }
-
-        public override string ToString() => "Center: " + _center + ", Extents: " + _extents;
     }
 
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
 
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static float Clamp01(float value) => Clamp(value, 0, 1);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0;
-        public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
+        public static float Min(float a, float b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : value > max ? max : value;
+        }
+
+        internal static float Clamp01(float value)
+        {
+            return Clamp(value, 0, 1);
+        }
+
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static float InverseLerp(float a, float b, float value)
+        {
+            return a != b ? Clamp01((value - a) / (b - a)) : 0;
+        }
+
+        internal static float Repeat(float t, float length)
+        {
+            return Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
+        }
 
         // Takes the shorter way round, so 350 to 10 passes through 0.
         public static float LerpAngle(float a, float b, float t)
@@ -361,15 +507,15 @@ namespace UnityEngine
             }
             return a + delta * Clamp01(t);
         }
-
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
     }
 
     public static class Random
     {
         private static readonly System.Random _random = new System.Random();
 
-        public static int Range(int minInclusive, int maxExclusive) => maxExclusive > minInclusive ? _random.Next(minInclusive, maxExclusive) : minInclusive;
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            return maxExclusive > minInclusive ? _random.Next(minInclusive, maxExclusive) : minInclusive;
+        }
     }
 }

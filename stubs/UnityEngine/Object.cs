@@ -12,17 +12,47 @@ namespace UnityEngine
         internal string _name = string.Empty;
         internal bool _destroyed;
 
-        public virtual string name { get => _name; set => _name = value; }
+        public virtual string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
 
         // A destroyed object compares equal to null and prints as "null".
-        public static implicit operator bool(Object exists) => !IsNull(exists);
-        public static bool operator ==(Object x, Object y) => IsNull(x) ? IsNull(y) : !IsNull(y) && ReferenceEquals(x, y);
-        public static bool operator !=(Object x, Object y) => !(x == y);
-        public override bool Equals(object other) => ReferenceEquals(this, other);
-        public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => _destroyed ? "null" : name + " (" + GetType().FullName + ")";
+        public static implicit operator bool(Object exists)
+        {
+            return !IsNull(exists);
+        }
 
-        private static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
+        public static bool operator ==(Object x, Object y)
+        {
+            return IsNull(x) ? IsNull(y) : !IsNull(y) && ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
+        public override bool Equals(object other)
+        {
+            return ReferenceEquals(this, other);
+        }
+
+        public override int GetHashCode()
+        {
+            return RuntimeHelpers.GetHashCode(this);
+        }
+
+        public override string ToString()
+        {
+            return _destroyed ? "null" : name + " (" + GetType().FullName + ")";
+        }
+
+        private static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o._destroyed;
+        }
 
         internal virtual Object CloneObject()
         {
@@ -31,7 +61,10 @@ namespace UnityEngine
             return copy;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
+        }
 
         // A GameObject (or a component's GameObject) is copied with its children and components;
         // references inside the copied hierarchy point to the copies. The copy is a scene root.
@@ -185,7 +218,10 @@ namespace UnityEngine
         }
 
         // Destroy is immediate too: the object is detached and marked destroyed at once.
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
+        public static void DestroyImmediate(Object obj)
+        {
+            Destroy(obj);
+        }
 
         // No scene is ever unloaded here, so every object already survives.
         public static void DontDestroyOnLoad(Object target)

@@ -15,15 +15,12 @@ namespace UnityEngine
         // Built-in layers keep Unity's numbers; any other name gets the next number from 8 on first use.
         public static int NameToLayer(string layerName)
         {
-            lock (_layers)
+            if (!_layers.TryGetValue(layerName, out int layer))
             {
-                if (!_layers.TryGetValue(layerName, out int layer))
-                {
-                    layer = _nextLayer++;
-                    _layers[layerName] = layer;
-                }
-                return layer;
+                layer = _nextLayer++;
+                _layers[layerName] = layer;
             }
+            return layer;
         }
 
         public static int GetMask(params string[] layerNames)
@@ -42,10 +39,17 @@ namespace UnityEngine
         [SerializeField]
         private bool _enabled = true;
 
-        public bool enabled { get => _enabled; set => _enabled = value; }
+        public bool enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; }
+        }
 
         // World-space box around the collider.
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
     }
 
     public class BoxCollider : Collider
@@ -55,8 +59,17 @@ namespace UnityEngine
         [SerializeField]
         private Vector3 _size = Vector3.one;
 
-        public Vector3 center { get => _center; set => _center = value; }
-        public Vector3 size { get => _size; set => _size = value; }
+        public Vector3 center
+        {
+            get { return _center; }
+            set { _center = value; }
+        }
+
+        public Vector3 size
+        {
+            get { return _size; }
+            set { _size = value; }
+        }
 
         public override Bounds bounds
         {
@@ -79,34 +92,35 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        internal RaycastHit(Collider collider, Vector3 point, float distance)
+        private readonly Collider _collider;
+
+        internal RaycastHit(Collider collider, Vector3 point)
         {
-            this.collider = collider;
+            _collider = collider;
             this.point = point;
-            this.distance = distance;
         }
 
-        public Collider collider { get; }
         public Vector3 point { get; }
-        public float distance { get; }
-        public Transform transform => collider.transform;
+
+        public Transform transform
+        {
+            get { return _collider.transform; }
+        }
     }
 
     public class Physics
     {
         // The swept box is approximated by the axis-aligned box around its start and end; a hit is
-        // an enabled collider on a live object in layerMask whose bounds touch it. distance is where
-        // the moving box's bounds first reach the collider's, point the collider's nearest point there.
+        // an enabled collider on a live object in layerMask whose bounds touch it. point is the
+        // collider's nearest point to the box's starting centre.
         public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation, float maxDistance, int layerMask)
         {
-            Vector3 dir = direction.normalized;
-            float reach = Math.Min(maxDistance, 1e6f);
             Vector3 ax = orientation * new Vector3(halfExtents.x, 0, 0);
             Vector3 ay = orientation * new Vector3(0, halfExtents.y, 0);
             Vector3 az = orientation * new Vector3(0, 0, halfExtents.z);
             Vector3 ext = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
             Bounds sweep = new Bounds(center, ext * 2);
-            sweep.Encapsulate(new Bounds(center + dir * reach, ext * 2));
+            sweep.Encapsulate(new Bounds(center + direction.normalized * Math.Min(maxDistance, 1e6f), ext * 2));
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (GameObject g in PlayerLoop.LiveObjects())
             {
@@ -121,28 +135,12 @@ namespace UnityEngine
                         Bounds b = collider.bounds;
                         if (b.Intersects(sweep))
                         {
-                            float t = Math.Min(Math.Max(Math.Max(Entry(center.x, ext.x, dir.x, b.min.x, b.max.x), Entry(center.y, ext.y, dir.y, b.min.y, b.max.y)), Entry(center.z, ext.z, dir.z, b.min.z, b.max.z)), reach);
-                            Vector3 at = center + dir * t;
-                            Vector3 point = Vector3.Min(Vector3.Max(at, b.min), b.max);
-                            hits.Add(new RaycastHit(collider, point, t));
+                            hits.Add(new RaycastHit(collider, Vector3.Min(Vector3.Max(center, b.min), b.max)));
                         }
                     }
                 }
             }
             return hits.ToArray();
-        }
-
-        private static float Entry(float c, float e, float d, float min, float max)
-        {
-            if (d > 0)
-            {
-                return Math.Max(0, (min - e - c) / d);
-            }
-            if (d < 0)
-            {
-                return Math.Max(0, (max + e - c) / d);
-            }
-            return 0;
         }
     }
 }

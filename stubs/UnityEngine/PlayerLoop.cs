@@ -54,7 +54,10 @@ namespace UnityEngine
             Input.Reset();
         }
 
-        private static bool IsRunning(MonoBehaviour b) => !b._destroyed && b.enabled && b._gameObject.IsLive;
+        private static bool IsRunning(MonoBehaviour b)
+        {
+            return !b._destroyed && b.enabled && b._gameObject.IsLive;
+        }
 
         private static List<MonoBehaviour> Behaviours(bool started)
         {
@@ -72,8 +75,15 @@ namespace UnityEngine
             return list;
         }
 
-        internal static void AddRoot(GameObject g) => _roots.Add(g);
-        internal static void RemoveRoot(GameObject g) => _roots.Remove(g);
+        internal static void AddRoot(GameObject g)
+        {
+            _roots.Add(g);
+        }
+
+        internal static void RemoveRoot(GameObject g)
+        {
+            _roots.Remove(g);
+        }
 
         // Active scene objects, depth first in hierarchy order.
         internal static IEnumerable<GameObject> LiveObjects()
@@ -175,18 +185,24 @@ namespace UnityEngine
         {
             foreach (Component c in g._components.ToArray())
             {
-                if (c._awoken)
-                {
-                    c._awoken = false;
-                    Send(c, OnDestroy);
-                }
-                c._destroyed = true;
+                Finish(c);
             }
             foreach (Transform child in g.transform._children.ToArray())
             {
                 Finish(child._gameObject);
             }
             g._destroyed = true;
+        }
+
+        // OnDestroy for a component that had its Awake, then it is marked destroyed.
+        private static void Finish(Component c)
+        {
+            if (c._awoken)
+            {
+                c._awoken = false;
+                Send(c, OnDestroy);
+            }
+            c._destroyed = true;
         }
 
         internal static void DestroyComponent(Component c)
@@ -196,13 +212,8 @@ namespace UnityEngine
                 return;
             }
             Deactivate(c);
-            if (c._awoken)
-            {
-                c._awoken = false;
-                Send(c, OnDestroy);
-            }
+            Finish(c);
             c._gameObject._components.Remove(c);
-            c._destroyed = true;
         }
 
         // Messages are found by name (public or not, declared anywhere below Component), cached per type.

@@ -6,10 +6,8 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        [SerializeField]
-        private RenderTexture _targetTexture;
-
-        public RenderTexture targetTexture { get => _targetTexture; set => _targetTexture = value; }
+        // Nothing renders here, so no camera has a target texture.
+        public RenderTexture targetTexture { get; }
 
         // The first enabled camera on a live object tagged "MainCamera".
         public static Camera main
@@ -42,41 +40,58 @@ namespace UnityEngine
         private bool _ownMaterials;
 
         // A host or test gives a model's size here (world space); zero by default.
-        public Bounds bounds { get => _bounds; set => _bounds = value; }
-        public int lightmapIndex { get => _lightmapIndex; set => _lightmapIndex = value; }
-        public Vector4 lightmapScaleOffset { get => _lightmapScaleOffset; set => _lightmapScaleOffset = value; }
+        public Bounds bounds
+        {
+            get { return _bounds; }
+            set { _bounds = value; }
+        }
+
+        public int lightmapIndex
+        {
+            get { return _lightmapIndex; }
+            set { _lightmapIndex = value; }
+        }
+
+        public Vector4 lightmapScaleOffset
+        {
+            get { return _lightmapScaleOffset; }
+            set { _lightmapScaleOffset = value; }
+        }
 
         public Material[] sharedMaterials
         {
-            get => (Material[])_materials.Clone();
+            get { return (Material[])_materials.Clone(); }
             set
             {
-                _materials = (Material[])value.Clone();
+                _materials = value;
                 _ownMaterials = false;
             }
         }
 
-        // The first read makes this renderer its own copies of the shared materials.
+        // The first read makes this renderer its own copies of the shared materials, in a new array, so
+        // the array given to sharedMaterials is never changed.
         public Material[] materials
         {
             get
             {
                 if (!_ownMaterials)
                 {
+                    Material[] copies = new Material[_materials.Length];
                     for (int i = 0; i < _materials.Length; i++)
                     {
-                        if (_materials[i] != null)
-                        {
-                            _materials[i] = (Material)_materials[i].CloneObject();
-                        }
+                        copies[i] = _materials[i] == null ? null : (Material)_materials[i].CloneObject();
                     }
+                    _materials = copies;
                     _ownMaterials = true;
                 }
                 return (Material[])_materials.Clone();
             }
         }
 
-        public Material material => _materials.Length > 0 ? materials[0] : null;
+        public Material material
+        {
+            get { return _materials.Length > 0 ? materials[0] : null; }
+        }
     }
 
     public class MeshRenderer : Renderer
@@ -95,10 +110,25 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public void SetColor(string name, Color value) => _colors[name] = value;
-        public Color GetColor(string name) => _colors.TryGetValue(name, out Color c) ? c : default(Color);
-        public void SetTexture(string name, Texture value) => _textures[name] = value;
-        public Texture GetTexture(string name) => _textures.TryGetValue(name, out Texture t) ? t : null;
+        public void SetColor(string name, Color value)
+        {
+            _colors[name] = value;
+        }
+
+        public Color GetColor(string name)
+        {
+            return _colors.TryGetValue(name, out Color c) ? c : default(Color);
+        }
+
+        public void SetTexture(string name, Texture value)
+        {
+            _textures[name] = value;
+        }
+
+        public Texture GetTexture(string name)
+        {
+            return _textures.TryGetValue(name, out Texture t) ? t : null;
+        }
 
         internal override Object CloneObject()
         {
@@ -123,16 +153,13 @@ namespace UnityEngine
         // Every name is found: the same Shader object per name.
         public static Shader Find(string name)
         {
-            lock (_shaders)
+            if (!_shaders.TryGetValue(name, out Shader shader))
             {
-                if (!_shaders.TryGetValue(name, out Shader shader))
-                {
-                    shader = new Shader();
-                    shader.name = name;
-                    _shaders[name] = shader;
-                }
-                return shader;
+                shader = new Shader();
+                shader.name = name;
+                _shaders[name] = shader;
             }
+            return shader;
         }
     }
 
@@ -192,8 +219,15 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
-        public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out bool value) && value;
+        public void SetBool(string name, bool value)
+        {
+            _bools[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            return _bools.TryGetValue(name, out bool value) && value;
+        }
     }
 }
 

@@ -37,9 +37,15 @@ namespace UnityEngine
             return asset;
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(true);
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation(true);
+        }
 
-        internal static void Clear() => _assets.Clear();
+        internal static void Clear()
+        {
+            _assets.Clear();
+        }
     }
 
     public class AsyncOperation

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Transform, a real hierarchy with local and world values.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,42 +16,68 @@ namespace UnityEngine
         {
         }
 
-        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
-        public Vector3 localScale { get => _localScale; set => _localScale = value; }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
+        public Vector3 localPosition
+        {
+            get { return _localPosition; }
+            set { _localPosition = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return _localRotation; }
+            set { _localRotation = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return _localScale; }
+            set { _localScale = value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return _localRotation.eulerAngles; }
+            set { _localRotation = Quaternion.Euler(value); }
+        }
 
         public Vector3 position
         {
-            get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
-            set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+            get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+            set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
-            set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+            get { return _parent == null ? _localRotation : Quaternion.Multiply(_parent.rotation, _localRotation); }
+            set { _localRotation = _parent == null ? value : Quaternion.Multiply(Quaternion.Inverse(_parent.rotation), value); }
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        internal Vector3 lossyScale
+        {
+            get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
+        }
 
-        public Vector3 TransformPoint(Vector3 position)
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        internal Vector3 TransformPoint(Vector3 position)
         {
             Vector3 p = _localPosition + _localRotation * Vector3.Scale(_localScale, position);
             return _parent == null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 position)
+        internal Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
             return Divide(Quaternion.Inverse(_localRotation) * (p - _localPosition), _localScale);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         private static Vector3 Divide(Vector3 a, Vector3 b)
         {
@@ -60,7 +85,11 @@ namespace UnityEngine
         }
 
         // Setting the parent keeps the world position, rotation and (approximately) scale.
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent
+        {
+            get { return _parent; }
+            set { SetParent(value); }
+        }
 
         public void SetParent(Transform p)
         {
@@ -98,8 +127,15 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
+        public int childCount
+        {
+            get { return _children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return _children[index];
+        }
 
         // Moves this transform to position index among its parent's children.
         public void SetSiblingIndex(int index)
@@ -107,7 +143,7 @@ namespace UnityEngine
             if (_parent != null)
             {
                 _parent._children.Remove(this);
-                _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
+                _parent._children.Insert(index, this);
             }
         }
 
@@ -138,7 +174,7 @@ namespace UnityEngine
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 direction = worldPosition - position;
-            if (direction != Vector3.zero)
+            if (!direction.IsNearZero)
             {
                 rotation = Quaternion.LookRotation(direction, worldUp);
             }

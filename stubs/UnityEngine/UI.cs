@@ -27,7 +27,7 @@ namespace UnityEngine.UI
         // Kept within 0..1 (the default slider range); a change raises onValueChanged.
         public float value
         {
-            get => _value;
+            get { return _value; }
             set
             {
                 float v = Mathf.Clamp01(value);

@@ -3,20 +3,18 @@ using UnityEngine;
 
 namespace UnityStandardAssets.Cameras
 {
-    public abstract class AbstractTargetFollower : MonoBehaviour
-    {
-        public Transform Target { get; private set; }
-
-        public virtual void SetTarget(Transform newTransform)
-        {
-            Target = newTransform;
-        }
-    }
-
-    public abstract class PivotBasedCameraRig : AbstractTargetFollower
+    // The one base of the rigs: a target to follow and, for the pivot-based rigs, a pivot and a camera.
+    public abstract class CameraRig : MonoBehaviour
     {
         public Transform PivotObj;
         public Transform CamraObj;
+
+        public Transform Target { get; private set; }
+
+        public void SetTarget(Transform newTransform)
+        {
+            Target = newTransform;
+        }
 
         public void ResetLocal(Vector3 rigLocalPosition, Quaternion rigLocalRotation, Vector3 pivotLocalPosition, Quaternion pivotLocalRotation,
             Vector3 cameraLocalPosition, Quaternion cameraLocalRotation)
@@ -30,15 +28,15 @@ namespace UnityStandardAssets.Cameras
         }
     }
 
-    public class FreeLookCam : PivotBasedCameraRig
+    public class FreeLookCam : CameraRig
     {
         public RigInput Input = new RigInput();
 
         // Each frame the rig turns about Y by Rotation.x degrees and the pivot tilts about X by Rotation.y.
         private void Update()
         {
-            transform.localRotation = transform.localRotation * Quaternion.Euler(0f, Input.Rotation.x, 0f);
-            PivotObj.localRotation = PivotObj.localRotation * Quaternion.Euler(Input.Rotation.y, 0f, 0f);
+            transform.localRotation = Quaternion.Multiply(transform.localRotation, Quaternion.Euler(0f, Input.Rotation.x, 0f));
+            PivotObj.localRotation = Quaternion.Multiply(PivotObj.localRotation, Quaternion.Euler(Input.Rotation.y, 0f, 0f));
         }
 
         public class RigInput
@@ -48,11 +46,11 @@ namespace UnityStandardAssets.Cameras
         }
     }
 
-    public class AutoCam : PivotBasedCameraRig
+    public class AutoCam : CameraRig
     {
     }
 
-    public class LookatTarget : AbstractTargetFollower
+    public class LookatTarget : CameraRig
     {
     }
 }

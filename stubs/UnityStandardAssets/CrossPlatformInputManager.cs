@@ -13,7 +13,7 @@ namespace UnityStandardAssets.CrossPlatformInput
             // A name already taken keeps its first axis.
             if (_axes.ContainsKey(axis.Name))
             {
-                Debug.LogError("There is already a virtual axis named " + axis.Name + " registered.");
+                Debug.LogError("Virtual axis '" + axis.Name + "' is taken; the axis registered first keeps the name.");
                 return;
             }
             _axes.Add(axis.Name, axis);
@@ -32,13 +32,11 @@ namespace UnityStandardAssets.CrossPlatformInput
         public static float GetAxis(string name)
         {
             VirtualAxis axis;
-            return _axes.TryGetValue(name, out axis) ? axis.GetValue : 0f;
+            return _axes.TryGetValue(name, out axis) ? axis.Value : 0f;
         }
 
         public class VirtualAxis
         {
-            private float _value;
-
             public VirtualAxis(string name)
             {
                 Name = name;
@@ -46,14 +44,11 @@ namespace UnityStandardAssets.CrossPlatformInput
 
             internal string Name { get; private set; }
 
-            public float GetValue
-            {
-                get { return _value; }
-            }
+            internal float Value { get; private set; }
 
             public void Update(float value)
             {
-                _value = value;
+                Value = value;
             }
         }
     }

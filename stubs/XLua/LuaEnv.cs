@@ -47,7 +47,6 @@ end";
         private readonly NLua.Lua _lua = new NLua.Lua();
         private readonly NLua.LuaFunction _makeSearcher;
         private readonly NLua.LuaFunction _newTable;
-        private readonly NLua.LuaFunction _setEnv;
         private int _loaderCount;
 
         public LuaEnv()
@@ -57,7 +56,6 @@ end";
             Action<string> log = Debug.Log;
             _makeSearcher = (NLua.LuaFunction)_lua.LoadString(Setup, "xlua").Call(findAssembly, log)[0];
             _newTable = _lua.LoadString("return {}", "newtable");
-            _setEnv = _lua.LoadString("local f, env = ... debug.setupvalue(f, 1, env)", "setenv");
             Global = new LuaTable(_lua.GetTable("_G"), this);
         }
 
@@ -84,24 +82,15 @@ end";
             _lua.GetFunction("table.insert").Call(_lua.GetTable("package.searchers"), 2 + _loaderCount++, searcher);
         }
 
+        // xLua's signature; nobody passes env, so the chunk always runs in the global table.
         public object[] DoString(string chunk, string chunkName = "chunk", LuaTable env = null)
         {
-            NLua.LuaFunction function = _lua.LoadString(chunk, chunkName);
-            if (env != null)
-            {
-                _setEnv.Call(function, env.Table);
-            }
-            return FromLua(function.Call());
+            return FromLua(_lua.LoadString(chunk, chunkName).Call());
         }
 
         public LuaTable NewTable()
         {
             return new LuaTable((NLua.LuaTable)_newTable.Call()[0], this);
-        }
-
-        public void Dispose()
-        {
-            _lua.Dispose();
         }
 
         internal void SetMetaTable(NLua.LuaTable table, NLua.LuaTable metaTable)
@@ -146,23 +135,17 @@ end";
             return value;
         }
 
-        // A Lua value read as a C# type: delegates call the Lua function, numbers convert.
+        // A Lua value read as a C# type: a function read as Action calls it; other values come out as
+        // FromLua gives them, or null when they are not of that type.
         internal object Translate(object value, Type type)
         {
-            if (value is NLua.LuaFunction function && typeof(Delegate).IsAssignableFrom(type))
+            if (type == typeof(Action) && value is NLua.LuaFunction function)
             {
-                return new LuaFunction(function, this).ToDelegate(type);
+                LuaFunction action = new LuaFunction(function, this);
+                return (Action)(() => action.Call());
             }
             value = FromLua(value);
-            if (value == null || type.IsInstanceOfType(value))
-            {
-                return value;
-            }
-            if (value is IConvertible && (type.IsPrimitive || type.IsEnum))
-            {
-                return type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type);
-            }
-            return null;
+            return type.IsInstanceOfType(value) ? value : null;
         }
     }
 }

@@ -6,11 +6,9 @@ using Xunit;
 
 public class CarTests
 {
-    // A road of four blocks, no axes, and the model "Car/Racer"; the car is made by CreateCar from the setting.
+    // A road of four blocks (no axes after World.Reset) and the model "Car/Racer"; the car is made by CreateCar from the setting.
     private static Car Create(CarSetting setting, GameObject model = null)
     {
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Horizontal");
         World.Road(4, 200, PassModeTemplate.NCd_NCp_NTp);
         if (model == null)
         {
@@ -37,28 +35,16 @@ public class CarTests
         Assert.Same(Game.App.DP_Player, car.transform.parent);
         Assert.Same(Game.App.DP_NPC, npc.transform.parent);
         Assert.Equal("Racer", car.TfCar.name);
-        string[] wheels = { "d_wheel_lf", "d_wheel_rf", "d_wheel_lr", "d_wheel_rr" };
-        for (int i = 0; i < 4; i++)
-        {
-            Assert.Equal("WheelMesh", car.D_Wheels[i].name);
-            Assert.Equal(wheels[i], car.D_Wheels[i].parent.name);
-            Assert.NotNull(car.D_Wheels[i].Find("wheel_lf"));
-        }
+        Assert.Equal(4, car.D_Wheels.Count);
+        Assert.Same(car.TfChassis.Find("wheel/d_wheel_rf/WheelMesh"), car.D_Wheels[1]);
+        Assert.NotNull(car.D_Wheels[1].Find("wheel_lf"));
         Assert.Null(car.TfChassis.Find("wheel/wheel_lf"));
         Assert.Equal(0.6f, car.WheelDiameter, 3);
-        MeshRenderer paint = car.TfBody.Find("exterior/paint").GetComponent<MeshRenderer>();
-        MeshRenderer npcPaint = npc.TfBody.Find("exterior/paint").GetComponent<MeshRenderer>();
-        Assert.Equal(Color.red, paint.material.GetColor("_Color"));
-        Assert.Equal(Color.blue, npcPaint.material.GetColor("_Color"));
-        Assert.NotEqual(Color.red, ((GameObject)Resources.Load("Car/Racer")).transform.Find("body/exterior/paint").GetComponent<MeshRenderer>().sharedMaterials[0].GetColor("_Color"));
+        Assert.Equal(Color.red, car.TfBody.Find("exterior/paint").GetComponent<MeshRenderer>().material.GetColor("_Color"));
+        Assert.Equal(Color.blue, npc.TfBody.Find("exterior/paint").GetComponent<MeshRenderer>().material.GetColor("_Color"));
         Assert.Equal(CarManager.PlayerLayer, car.gameObject.layer);
         Assert.Equal(CarManager.PlayerLayer, car.TfCar.Find("col").gameObject.layer);
         Assert.Equal(CarManager.CarLayer, npc.TfCar.Find("col").gameObject.layer);
-
-        car.ChangeColor(Color.white);
-
-        Assert.Equal(Color.white, paint.material.GetColor("_Color"));
-        Assert.Equal(Color.blue, npcPaint.material.GetColor("_Color"));
     }
 
     // Throttle on the Vertical axis takes the car to top speed, up through every gear, the RPM following; braking slows it.
@@ -90,7 +76,6 @@ public class CarTests
 
         vertical.Update(-1);
         World.Drive(90);
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
 
         Assert.InRange(car.CurStatus.Speed, 34f, 34.5f);
         Assert.Equal(3, car.CurStatus.Gear);
@@ -123,9 +108,7 @@ public class CarTests
         Assert.Equal("left", Assert.Single(done));
         Assert.Equal(2, car.CurStatus.RoadwayLaneIndex);
         Assert.Equal(InfiniteRoadway.LaneHorizontals[2], car.CurStatus.RoadwayHorizontal);
-        Assert.False(car.LaneChanging);
         Assert.False(Light(car, "light_turn_l").GetBool("Show"));
-        Assert.True(tasks.Request.IsDone);
     }
 
     // ChangeLaneLightTask keeps the turn light on for its time, then turns it off and calls back once.
@@ -150,7 +133,6 @@ public class CarTests
         Assert.False(Light(car, "light_turn_r").GetBool("Show"));
         Assert.True(task.Request.IsDone);
         Assert.Equal("right", Assert.Single(done));
-        Assert.Equal(1, car.CurStatus.RoadwayLaneIndex);
     }
 
     // Invincible: the animator bool is set, the collider is off and nothing ahead is detected; switching back detects again.

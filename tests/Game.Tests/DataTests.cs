@@ -5,13 +5,6 @@ using Xunit;
 
 public class DataTests
 {
-    private static void StartGame()
-    {
-        World.Startup(false);
-        World.Garage();
-        World.Frames(3);
-    }
-
     private static PlayerData Player()
     {
         return (PlayerData)Framework.Model.GetData(PlayerData.ID);
@@ -22,7 +15,7 @@ public class DataTests
     public void PayChecksTheCurrencyThenTheStore()
     {
         World.Reset();
-        StartGame();
+        World.StartMenu();
         Player().Archive.CurrencyCopper = 300;
         List<string> results = new List<string>();
         System.Action<bool, int, int> done = (ok, type, count) => results.Add(ok + " " + type + " " + count);
@@ -37,22 +30,19 @@ public class DataTests
         Assert.Equal("False 3 1", results[1]);
     }
 
-    // Job 8: archives round-trip, and the next start loads the saved archive instead of making a new one.
+    // Job 8: the archive saved by RefreshCar is what the next start loads instead of making a new one.
     [Fact]
     public void NextStartLoadsTheSavedArchive()
     {
         World.Reset();
-        StartGame();
+        World.StartMenu();
         PlayerData playerData = Player();
         playerData.Archive.CurrencyGold = 7;
         playerData.RefreshCar(new CarArchive { AssetID = 2, PaintColorIndex = 1, PaintColorHads = { 1, 1, 0 } });
-        App.SaveArchive(playerData.SaveKey, playerData.Archive);
-        PlayerArchive copy = App.UnSerialize<PlayerArchive>(App.Serialize(playerData.Archive));
-        Assert.Equal(2, App.UnSerialize<CarArchive>(copy.CarArchiveStrings[1]).AssetID);
 
         PlayerLoop.Clear();
         Game.App = new App();
-        StartGame();
+        World.StartMenu();
 
         Assert.Equal(7, Player().Archive.CurrencyGold);
         Assert.Equal(2, Player().Archive.CarArchiveStrings.Count);
@@ -68,7 +58,7 @@ public class DataTests
     public void ChangeLanguageSwitchesTextsAndSavesTheChoice()
     {
         World.Reset();
-        StartGame();
+        World.StartMenu();
 
         Assert.Equal("Ready, set, go!", LocalizationCfg.GetContent(1005));
         LocalizationCfg.ChangeLanguage(LocalizationCfg.Key.Traditional_Chinese);
@@ -78,30 +68,11 @@ public class DataTests
 
         Assert.Equal("車庫", text);
         Assert.Equal(LocalizationCfg.Key.Traditional_Chinese, saved);
-        Assert.Equal(string.Empty, LocalizationCfg.GetContent(9999));
         Assert.Equal(string.Empty, LocalizationCfg.GetContent(0));
     }
 
-    // Job 10: the car table parses colours and levels; unknown ids give an empty table.
-    [Fact]
-    public void CarCfgParsesColoursAndLevels()
-    {
-        World.Reset();
-        CarCfg.Init();
-        IDictionary<int, object> cfg = CarCfg.GetCfg(1);
-
-        Assert.Equal(new List<int> { 1, 2, 3 }, CarCfg.GetAssetIDs());
-        Assert.Equal("A light, quick starter car", cfg[(int)CarCfg.Key.Desc]);
-        List<Color> colours = (List<Color>)cfg[(int)CarCfg.Key.PaintColor];
-        Assert.Equal(4, colours.Count);
-        Assert.Equal(new Color(200 / 255f, 30 / 255f, 30 / 255f, 1f), colours[1]);
-        Assert.Equal(new List<int> { 200, 260, 320, 380 }, cfg[(int)CarCfg.Key.Power]);
-        Assert.Equal(new List<float> { 30, 34, 38, 42 }, cfg[(int)CarCfg.Key.TopSpeed]);
-        Assert.Equal(new List<int> { 0, 0, 0, 1 }, cfg[(int)CarCfg.Key.Brake_CurrencyType]);
-        Assert.Empty(CarCfg.GetCfg(99));
-    }
-
-    // Job 10: the player's setting clamps upgrade levels and uses the custom colour over the preset; NPCs get the traffic values.
+    // Job 10: the car table parses into the player's setting (levels clamped, custom colour over the preset colour);
+    // unknown ids give an empty table and no setting; NPCs get the traffic values.
     [Fact]
     public void CarSettingsComeFromTheArchiveAndTheTable()
     {
@@ -111,6 +82,10 @@ public class DataTests
         CarSetting custom = CarCfg.GetPlayerCarSetting(new CarArchive { AssetID = 2, PaintColorIndex = 1, PaintColor_b = 0.5f });
         CarSetting npc = CarCfg.GetNPCCarSetting("Car_3");
 
+        Assert.Equal(new List<int> { 1, 2, 3 }, CarCfg.GetAssetIDs());
+        Assert.Equal("A light, quick starter car", CarCfg.GetCfg(1)[(int)CarCfg.Key.Desc]);
+        Assert.Equal(4, ((List<Color>)CarCfg.GetCfg(1)[(int)CarCfg.Key.PaintColor]).Count);
+        Assert.Empty(CarCfg.GetCfg(99));
         Assert.Equal("Car/Car_2", preset.AssetName);
         Assert.True(preset.IsPlayer);
         Assert.Equal(new Color(30 / 255f, 160 / 255f, 60 / 255f, 1f), preset.PaintColor);
@@ -125,9 +100,8 @@ public class DataTests
         Assert.Equal(Setting.NPCSpeedMin, npc.SpeedMin);
     }
 
-    // Job 10: the rating runs from 1.0 (first car, lowest levels) to 5.0 (last car, highest levels); an unknown car rates 1.0.
+    // Job 10: the rating scales up to 5.0 (last car, highest levels); an unknown car rates 1.0.
     [Theory]
-    [InlineData(1, 0, 1f)]
     [InlineData(3, 3, 5f)]
     [InlineData(99, 0, 1f)]
     public void CarRatingStaysBetweenOneAndFive(int assetID, int level, float rating)

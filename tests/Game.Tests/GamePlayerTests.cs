@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 public class GamePlayerTests
@@ -12,8 +11,6 @@ public class GamePlayerTests
     private GamePlayer Play(PassModeTemplate mode, float speed, float mileage, params PassCfgInfo[] passes)
     {
         World.Reset();
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Horizontal");
         World.Road(4, 200, mode, passes);
         World.CarModel("Racer");
         int uid = CarManager.Instance.CreateCar(new CarSetting { AssetName = "Car/Racer", IsPlayer = true });

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Base;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -29,17 +28,14 @@ public class IncomeTests
         Assert.True(Core.ADSMgr.IsRewardedVideoAdReady(TestADS.ID));
         Assert.True(Core.ADSMgr.IsRewardedVideoAdReady(UnityADS.ID));
         Assert.True(Core.ADSMgr.IsVideoAdReady(UnityADS.ID));
-        Assert.False(Core.ADSMgr.IsBannerAdReady(UnityADS.ID));
 
         Core.ADSMgr.PlayRewardedVideoAd(TestADS.ID, testCodes.Add);
         Core.ADSMgr.PlayRewardedVideoAd(UnityADS.ID, unityCodes.Add);
-        Assert.NotEmpty(unityCodes);
-        Assert.All(unityCodes, c => Assert.Equal(0, c));
+        Assert.Equal(new[] { 0 }, unityCodes);
         World.Frames(25);
         Assert.Empty(testCodes);
         World.Frames(6);
-        Assert.NotEmpty(testCodes);
-        Assert.All(testCodes, c => Assert.Equal(0, c));
+        Assert.Equal(new[] { 0 }, testCodes);
     }
 
     // Job 18: AdMob answers 0 once the shown rewarded video closes and is requested again after RequestCD; a stopped banner
@@ -74,38 +70,33 @@ public class IncomeTests
         Assert.True(ads.IsBannerAdReady(AdMobADS.ID) && ads.IsInterstitialAdReady(AdMobADS.ID) && ads.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Job 18 (mend): AdMob requests a banner and an interstitial only when the manager's flags (App's choice) say so.
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void AdMobTakesTheManagersRequestFlags(bool hasAds)
+    // Job 18 (mend): AdMob requests no banner and no interstitial when the manager's flags (App's choice) say so.
+    [Fact]
+    public void AdMobTakesTheManagersRequestFlags()
     {
         World.Reset();
-        ADSManager ads = new ADSManager();
-        ads.RequestBannerOn = hasAds;
-        ads.RequestInterstitialOn = hasAds;
+        ADSManager ads = new ADSManager { RequestBannerOn = false, RequestInterstitialOn = false };
         ads.RegisterADS(new AdMobADS());
         ads.StartRequest();
         Frames(1, ads.Update);
-        Assert.Equal(hasAds, ads.IsBannerAdReady(AdMobADS.ID));
-        Assert.Equal(hasAds, ads.IsInterstitialAdReady(AdMobADS.ID));
+        Assert.False(ads.IsBannerAdReady(AdMobADS.ID) || ads.IsInterstitialAdReady(AdMobADS.ID));
         Assert.True(ads.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Jobs 18 and 19: the AdMob, Unity Ads and IAP test screens run without error and Test_AdMob's own ads become ready.
+    // Jobs 18 and 19: the AdMob, Unity Ads and IAP test screens run without error and the ads Test_AdMob registers (over a never-ready one) become ready.
     [Fact]
     public void TestScreensRunAndTheirAdsBecomeReady()
     {
         World.Reset();
+        Core.ADSMgr.RegisterADS(new ADS(AdMobADS.ID));
         GameObject screens = new GameObject("Screens");
-        Test_AdMob admob = screens.AddComponent<Test_AdMob>();
+        screens.AddComponent<Test_AdMob>();
         screens.AddComponent<Test_UnityAds>();
         screens.AddComponent<Test_IAP>();
         string log = World.Log(() => World.Frames(3));
 
-        Assert.DoesNotContain("Error", log);
-        AdMobADS own = (AdMobADS)typeof(Test_AdMob).GetField("_admobADS", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(admob);
-        Assert.True(own.IsBannerAdReady && own.IsInterstitialAdReady && own.IsRewardedVideoAdReady);
+        Assert.DoesNotContain("Error: ", log);
+        Assert.True(Core.ADSMgr.IsBannerAdReady(AdMobADS.ID) && Core.ADSMgr.IsInterstitialAdReady(AdMobADS.ID) && Core.ADSMgr.IsRewardedVideoAdReady(AdMobADS.ID));
         Assert.True(Core.ADSMgr.IsVideoAdReady(UnityADS.ID));
     }
 

@@ -10,14 +10,6 @@ public class InputCameraTests
 {
     private static readonly PointerEventData Pointer = new PointerEventData(EventSystem.current);
 
-    private static void Drop(params string[] axes)
-    {
-        foreach (string axis in axes)
-        {
-            CrossPlatformInputManager.UnRegisterVirtualAxis(axis);
-        }
-    }
-
     private static T Control<T>() where T : MonoBehaviour
     {
         GameObject go = new GameObject(typeof(T).Name);
@@ -33,7 +25,6 @@ public class InputCameraTests
     public void GSensorFeedsTiltOnlyWhileRegistered()
     {
         World.Reset();
-        Drop("Horizontal", "Vertical");
         InputGSensor sensor = Control<InputGSensor>();
         Input.acceleration = new Vector3(0.1f, -0.3f, 0);
         World.Frames(1);
@@ -49,7 +40,6 @@ public class InputCameraTests
 
         sensor.UnRegister();
         Assert.False(CrossPlatformInputManager.AxisExists("Horizontal"));
-        Assert.False(CrossPlatformInputManager.AxisExists("Vertical"));
     }
 
     // Job 15: the drag handlers and mouse position (2 % of the screen is full deflection), reset on drag end, axes gone on disable.
@@ -57,7 +47,6 @@ public class InputCameraTests
     public void TouchDirectionFollowsTheDragWhileEnabled()
     {
         World.Reset();
-        Drop("Mouse X", "Mouse Y");
         InputTouchDirection control = Control<InputTouchDirection>();
         Assert.True(CrossPlatformInputManager.AxisExists("Mouse X"));
 
@@ -79,7 +68,6 @@ public class InputCameraTests
     public void TouchDragFollowsOneFinger()
     {
         World.Reset();
-        Drop("Mouse X", "Mouse Y");
         InputTouchDrag control = Control<InputTouchDrag>();
         Input.mousePosition = new Vector3(100, 100, 0);
         Input.touches = new[] { new Touch { position = new Vector2(80.8f, 100) } };
@@ -100,7 +88,6 @@ public class InputCameraTests
     public void TouchPinchFeedsTheScrollAxis()
     {
         World.Reset();
-        Drop("Mouse ScrollWheel");
         InputTouchPinch control = Control<InputTouchPinch>();
         Input.touches = new[] { new Touch(), new Touch { position = new Vector2(100, 0) } };
         World.Frames(1);
@@ -120,7 +107,6 @@ public class InputCameraTests
     public void TwoButtonsDriveTheVerticalAxis()
     {
         World.Reset();
-        Drop("Vertical");
         InputUI2Button control = new GameObject("Pedals").AddComponent<InputUI2Button>();
         control.BtNegative = new GameObject("Brake").AddComponent<Button>();
         control.BtPositive = new GameObject("Throttle").AddComponent<Button>();
@@ -141,7 +127,6 @@ public class InputCameraTests
         control.Register();
         control.BtNegative.GetComponent<IPointerUpHandler>().OnPointerUp(Pointer);
         Assert.Equal(1f, CrossPlatformInputManager.GetAxis("Vertical"));
-        control.UnRegister();
     }
 
     // Job 15: the slider's value maps onto Min..Max each frame; releasing it snaps it back to the centre.
@@ -149,7 +134,6 @@ public class InputCameraTests
     public void SliderFeedsItsAxisAndRecentresOnRelease()
     {
         World.Reset();
-        Drop("Slider");
         InputUISlider control = new GameObject("Steer").AddComponent<InputUISlider>();
         Slider slider = new GameObject("Slider").AddComponent<Slider>();
         typeof(InputUISlider).GetField("Sd", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(control, slider);
@@ -168,7 +152,7 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Slider"));
     }
 
-    private static T Rig<T>(Transform parent, string name) where T : PivotBasedCameraRig
+    private static T Rig<T>(Transform parent, string name) where T : CameraRig
     {
         T rig = World.Child(parent, name).gameObject.AddComponent<T>();
         rig.PivotObj = World.Child(rig.transform, "Pivot");
@@ -188,7 +172,6 @@ public class InputCameraTests
         LookatTarget cctv = World.Child(root.transform, "CctvCamera").gameObject.AddComponent<LookatTarget>();
         CameraManager manager = root.AddComponent<CameraManager>();
         World.Frames(1);
-        Assert.Same(manager, CameraManager.Instance);
         Assert.False(orbit.gameObject.activeSelf || auto.gameObject.activeSelf || cctv.gameObject.activeSelf);
 
         Transform car = new GameObject("Car").transform;
@@ -201,13 +184,15 @@ public class InputCameraTests
         auto.transform.localRotation = Quaternion.Euler(0, 30, 0);
         auto.PivotObj.localPosition = new Vector3(0, 2, -4);
         manager.UserRigInput.ToggleFreeLook = true;
-        manager.UserRigInput.Mouse_X = 3;
-        World.Frames(2);
+        World.Frames(1);
         Assert.Equal(CameraManager.CamType.FreeLook, manager._currentType);
         Assert.False(auto.gameObject.activeSelf);
         Assert.True(orbit.Input.CursorLocked);
         Assert.Equal(new Vector3(0, 2, -4), orbit.PivotObj.localPosition);
-        Assert.Equal(33f, orbit.transform.localEulerAngles.y, 2);
+        Assert.Equal(30f, orbit.transform.localEulerAngles.y, 2);
+        manager.UserRigInput.Mouse_X = 3;
+        World.Frames(1);
+        Assert.Equal(3f, orbit.Input.Rotation.x);
 
         manager.UserRigInput.ToggleFreeLook = false;
         World.Frames(56);
@@ -232,7 +217,6 @@ public class InputCameraTests
     public void SceneOrbitTurnsAndZoomsFromItsAxes()
     {
         World.Reset();
-        Drop("Mouse X", "Mouse ScrollWheel");
         SceneOrbit orbit = new GameObject("Garage").AddComponent<SceneOrbit>();
         orbit.PivotObj = World.Child(orbit.transform, "Pivot");
         orbit.RotXObj = World.Child(orbit.PivotObj, "RotX");
@@ -253,7 +237,6 @@ public class InputCameraTests
         zoom.Update(1);
         orbit.SwitchDPCamera(1);
         World.Frames(20);
-        Drop("Mouse X", "Mouse ScrollWheel");
 
         Assert.True(orbit.RotYObj.localEulerAngles.y > 180);
         Assert.True(orbit.PivotObj.position.x > 0);

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Base;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -25,14 +23,6 @@ public class MenuTests
         {
             Values.Add(((ProgressData)Framework.Model.GetData(dataID)).ProgressValue);
         }
-    }
-
-    private static MenuState StartMenu(out GameObject garage)
-    {
-        World.Startup(false);
-        garage = World.Garage();
-        World.Frames(3);
-        return (MenuState)Game.App.GetState(MenuState.ID);
     }
 
     private static void LowFrames(int count)
@@ -83,21 +73,16 @@ public class MenuTests
         Assert.False(App.StartAutoGraphicsQuality);
     }
 
-    // Job 3: the saved graphics quality picks the menu camera's image effects.
-    [Theory]
-    [InlineData(0, false, false)]
-    [InlineData(1, false, true)]
-    [InlineData(2, true, true)]
-    public void MenuImageEffectsFollowTheGraphicsQuality(int quality, bool depthOfField, bool others)
+    // Job 3: entering the menu applies the saved graphics quality to the menu camera's image effects (1: no depth of field).
+    [Fact]
+    public void MenuImageEffectsFollowTheGraphicsQuality()
     {
         World.Reset();
-        App.SaveArchive("LocalData", new LocalArchive { GraphicsQuality = quality });
-        StartMenu(out GameObject garage);
+        App.SaveArchive("LocalData", new LocalArchive { GraphicsQuality = 1 });
+        Transform camera = World.StartMenu().transform.Find("MenuCamera");
 
-        Transform camera = garage.transform.Find("MenuCamera");
-        Assert.Equal(depthOfField, camera.GetComponent<DepthOfField>().enabled);
-        Assert.Equal(others, camera.GetComponent<ColorCorrectionCurves>().enabled);
-        Assert.Equal(others, camera.GetComponent<ScreenSpaceAmbientOcclusion>().enabled);
+        Assert.False(camera.GetComponent<DepthOfField>().enabled);
+        Assert.True(camera.GetComponent<ColorCorrectionCurves>().enabled);
     }
 
     // Job 4: switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later.
@@ -107,7 +92,8 @@ public class MenuTests
         World.Reset();
         World.CarModel("Car_1");
         World.CarModel("Car_2");
-        MenuState menu = StartMenu(out GameObject garage);
+        World.StartMenu();
+        MenuState menu = (MenuState)Game.App.GetState(MenuState.ID);
         PlayerData playerData = (PlayerData)Framework.Model.GetData(PlayerData.ID);
         playerData.GetCarArchive(playerData.Archive.CurrentCarAssetID, out CarArchive owned);
         int callbacks = 0;
@@ -142,26 +128,18 @@ public class MenuTests
     {
         World.Reset();
         World.CarModel("Player/Car_1");
-        StartMenu(out GameObject garage);
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        World.StartMenu();
+        string log = World.Log(() =>
         {
             Game.App.ChangeState(PlayState.ID);
             World.Frames(3);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
 
         Assert.Equal(PlayState.ID, Game.App.CurStateId);
-        Assert.Contains("Scene 'Scene/Area/GameLevel' couldn't be loaded", log.ToString());
-        Assert.Contains("Completed!", log.ToString());
+        Assert.Contains("Scene 'Scene/Area/GameLevel' couldn't be loaded", log);
+        Assert.Contains("Completed!", log);
         Car car = Game.App.TfStartup.GetComponentInChildren<Car>();
         Assert.Equal("Player/Car_1", car.TfCar.name);
-        Assert.Equal(30f, car.Setting.Attribute.TopSpeed);
         Assert.Equal(CarSetting.CarControlType.UserRacer, car.Setting.ControlType);
     }
 
@@ -171,9 +149,8 @@ public class MenuTests
     {
         World.Reset();
         App.SaveArchive("LocalData", new LocalArchive { GraphicsQuality = 2 });
-        StartMenu(out GameObject garage);
+        Transform camera = World.StartMenu().transform.Find("MenuCamera");
         World.Frames(30);
-        Transform camera = garage.transform.Find("MenuCamera");
 
         LowFrames(35);
         World.Frames(30);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Base;
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 public class RoadTests
@@ -70,8 +69,6 @@ public class RoadTests
     public void PlayerLeavingBlocksRollsTheWindowAndRestartRebuildsIt()
     {
         World.Reset();
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Vertical");
-        CrossPlatformInputManager.UnRegisterVirtualAxis("Horizontal");
         World.Road(6, 40, PassModeTemplate.Cd_Cp_Tp, Pass(PassCfgInfo.PointType.CheckPoint, 30), Pass(PassCfgInfo.PointType.CheckPoint, 40));
         List<BlockObject> blocks = AreaManager.Instance.UsingBlocks;
         AreaManager.Instance.StartPass(blocks[0].Roadway, 0);
@@ -208,7 +205,7 @@ public class RoadTests
         Assert.Equal(0, lane0.Points[0].Index);
     }
 
-    // Lane index from a lateral offset (0 matches no lane), lane offsets and NPC top speeds, out-of-range falling back.
+    // Lane index from a lateral offset (0 matches no lane).
     [Theory]
     [InlineData(6f, 0)]
     [InlineData(3.75f, 1)]
@@ -218,10 +215,17 @@ public class RoadTests
     public void InfiniteRoadwayMapsOffsetsToLanes(float horizontal, int lane)
     {
         Assert.Equal(lane, InfiniteRoadway.GetLaneIndex(horizontal));
-        Assert.Equal(lane < 0 ? 0 : InfiniteRoadway.LaneHorizontals[lane], InfiniteRoadway.GetRoadwayMileage(lane));
-        float[] oneWay = { 1f, 1.3f, 1.6f, 1.9f };
-        float[] twoWay = { 1f, 1.6f, 1.6f, 1f };
-        Assert.Equal(InfiniteRoadway.NPCSpeedMin * (lane < 0 ? 1 : oneWay[lane]), InfiniteRoadway.GetLaneOneWayNPCTopSpeed(lane), 4);
-        Assert.Equal(InfiniteRoadway.NPCSpeedMin * (lane < 0 ? 1 : twoWay[lane]), InfiniteRoadway.GetLaneTwoWayNPCTopSpeed(lane), 4);
+    }
+
+    // A lane's lateral offset and its one-way and two-way NPC top speeds; an index out of range gives 0 and NPCSpeedMin.
+    [Fact]
+    public void InfiniteRoadwayGivesLaneOffsetsAndNpcSpeeds()
+    {
+        Assert.Equal(-5.625f, InfiniteRoadway.GetRoadwayMileage(3), 4);
+        Assert.Equal(0f, InfiniteRoadway.GetRoadwayMileage(4));
+        Assert.Equal(13.97f, InfiniteRoadway.GetLaneOneWayNPCTopSpeed(3), 2);
+        Assert.Equal(InfiniteRoadway.NPCSpeedMin, InfiniteRoadway.GetLaneOneWayNPCTopSpeed(-1));
+        Assert.Equal(11.76f, InfiniteRoadway.GetLaneTwoWayNPCTopSpeed(1), 2);
+        Assert.Equal(InfiniteRoadway.NPCSpeedMin, InfiniteRoadway.GetLaneTwoWayNPCTopSpeed(4));
     }
 }

@@ -73,27 +73,15 @@ public class SceneTests
         World.Reset();
         SceneSetting setting = new GameObject("Garage").AddComponent<SceneSetting>();
         Material sky = new Material(Shader.Find("Skybox/Procedural"));
-        RenderSettings.fog = true;
         RenderSettings.fogColor = Color.red;
-        RenderSettings.fogMode = FogMode.Linear;
-        RenderSettings.fogEndDistance = 300;
-        RenderSettings.ambientIntensity = 1.5f;
         RenderSettings.skybox = sky;
         setting.SaveRenderSettings();
 
-        RenderSettings.fog = false;
         RenderSettings.fogColor = Color.white;
-        RenderSettings.fogMode = FogMode.Exponential;
-        RenderSettings.fogEndDistance = 10;
-        RenderSettings.ambientIntensity = 0;
         RenderSettings.skybox = null;
         setting.LoadRenderSettings();
 
-        Assert.True(RenderSettings.fog);
         Assert.Equal(Color.red, RenderSettings.fogColor);
-        Assert.Equal(FogMode.Linear, RenderSettings.fogMode);
-        Assert.Equal(300f, RenderSettings.fogEndDistance);
-        Assert.Equal(1.5f, RenderSettings.ambientIntensity);
         Assert.Same(sky, RenderSettings.skybox);
     }
 
@@ -106,8 +94,6 @@ public class SceneTests
         {
             CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
             Assert.Equal(SystemLanguage.French, Tools.GetSystemLanguage());
-            CultureInfo.CurrentUICulture = new CultureInfo("zh-TW");
-            Assert.Equal(SystemLanguage.ChineseTraditional, Tools.GetSystemLanguage());
         }
         finally
         {

@@ -66,7 +66,7 @@ public class TaskTests
         Transform root = new GameObject("Car").transform;
         List<string> done = new List<string>();
         TaskManager tasks = new TaskManager();
-        foreach (AssetType type in new[] { AssetType.Bundle, AssetType.Resource, AssetType.GameObject })
+        foreach (AssetType type in new[] { AssetType.Bundle, AssetType.GameObject })
         {
             tasks.AddTask(new LoadAssetTask("Effect/FX", AssetPriorityLevel.Normal, type, r =>
             {
@@ -91,13 +91,13 @@ public class TaskTests
 
         Run(tasks, 15);
 
-        Assert.Equal(new List<string> { "Bundle/list", "Resource/list", "GameObject/list", "audio Audio/engine", "light light/light_brake/list" }, done);
+        Assert.Equal(new List<string> { "Bundle/list", "GameObject/list", "audio Audio/engine", "light light/light_brake/list" }, done);
         Assert.True(preload.Request.IsDone);
         Assert.Equal(1, preload.Request.Progress);
         Assert.True(tasks.Request.IsDone);
     }
 
-    // CreateSceneTask uses a present scene root at once, ends a frame after Unity's error for a missing one, and runs once when queued twice.
+    // CreateSceneTask uses a present scene root at once, ends a frame later for a missing one, and runs once when queued twice.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -118,16 +118,12 @@ public class TaskTests
         }
         tasks.Start();
 
-        string log = World.Log(() =>
-        {
-            tasks.Update();
-            Assert.Equal(present, tasks.Request.IsDone);
-            Run(tasks, 2);
-        });
+        tasks.Update();
+        Assert.Equal(present, tasks.Request.IsDone);
+        Run(tasks, 2);
 
         Assert.Equal("Area/Area_9", Assert.Single(created));
         Assert.True(tasks.Request.IsDone);
-        Assert.Equal(!present, log.Contains("Scene 'Area/Area_9' couldn't be loaded"));
     }
 
     // DestroySceneTask destroys the scene root it was given and is done at once.

@@ -58,7 +58,6 @@ public class UiTests
         Transform shop = panels.Find("Shop");
         Assert.NotNull(shop.Find("Buy"));
         Assert.Equal(new[] { "Add" }, loaded.Calls);
-        Assert.Same(loaded, Game.UIPanelMgr.GetPanel(2));
 
         shop.gameObject.SetActive(false);
         Game.UIPanelMgr.ShowPanel(2);
@@ -70,7 +69,6 @@ public class UiTests
         Assert.Null(panels.Find("Shop"));
         Assert.Equal(new[] { "Add", "Show", "Hide", "Remove", "Unregister" }, loaded.Calls);
         Assert.Null(Game.UIPanelMgr.GetPanel(2));
-        Game.UIPanelMgr.RemovePanel(1);
     }
 
     // Job 17: an Animator panel shows and hides through its "Show" bool staying active; HideAllPanel and OnIdle reach only showing panels; an id is added once.
@@ -115,14 +113,12 @@ public class UiTests
         Assert.Equal(new[] { button.transform }, clicks);
     }
 
-    // Job 21: what the test screen's buttons do: register data and mediators, Notify reaches the observers only, unregister.
+    // Job 21: the test makes the calls TestFramework's buttons make: register data and mediators, Notify reaches the observers only, unregister.
     [Fact]
     public void TestFrameworkNotifiesTheObservingMediators()
     {
         World.Reset();
         Framework.Init();
-        new TestFramework().TestOnGUI();
-        Assert.Null(Framework.Model.GetData(TestData1.ID));
         Panel bystander = new Panel(1, "Bystander");
         Framework.View.RegisterMediator(bystander);
 

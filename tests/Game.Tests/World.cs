@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
@@ -17,7 +18,7 @@ public static class World
     public const float FrameTime = 1f / 30f;
 
     /// <summary>
-    /// An empty scene, a new App and no saved archives.
+    /// An empty scene, a new App, no saved archives and none of the virtual axes the tests use.
     /// </summary>
     public static void Reset()
     {
@@ -26,6 +27,13 @@ public static class World
         if (Directory.Exists(Application.persistentDataPath))
         {
             Directory.Delete(Application.persistentDataPath, true);
+        }
+        foreach (string axis in new[] { "Horizontal", "Vertical", "Mouse X", "Mouse Y", "Mouse ScrollWheel" })
+        {
+            if (CrossPlatformInputManager.AxisExists(axis))
+            {
+                CrossPlatformInputManager.UnRegisterVirtualAxis(axis);
+            }
         }
     }
 
@@ -201,5 +209,17 @@ public static class World
             CarManager.Instance.OnIdle();
             AreaManager.Instance.OnIdle();
         }
+    }
+
+    /// <summary>
+    /// A game started on the C# path with the garage scene present, three frames on: the menu state has been entered.
+    /// Returns the garage.
+    /// </summary>
+    public static GameObject StartMenu()
+    {
+        Startup(false);
+        GameObject garage = Garage();
+        Frames(3);
+        return garage;
     }
 }
