@@ -85,13 +85,11 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // What the interstitial and the rewarded video share: loaded once OnAdLoaded is raised, until
+    // shown; a shown ad opens, plays and closes.
+    public abstract class FullScreenAd
     {
         private bool _loaded;
-
-        public InterstitialAd(string adUnitId)
-        {
-        }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } }
@@ -99,7 +97,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication { add { } remove { } }
 
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
             AdEvents.Post(() =>
             {
@@ -121,6 +119,7 @@ namespace GoogleMobileAds.Api
                 AdEvents.Post(() =>
                 {
                     AdEvents.Raise(OnAdOpening, this);
+                    OnPlayed();
                     AdEvents.Raise(OnAdClosed, this);
                 });
             }
@@ -130,12 +129,28 @@ namespace GoogleMobileAds.Api
         {
             _loaded = false;
         }
+
+        // Raises what a kind of ad raises between opening and closing.
+        protected virtual void OnPlayed()
+        {
+        }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
+        }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         private static readonly RewardBasedVideoAd _instance = new RewardBasedVideoAd();
-        private bool _loaded;
 
         private RewardBasedVideoAd()
         {
@@ -146,41 +161,18 @@ namespace GoogleMobileAds.Api
             get { return _instance; }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad { add { } remove { } }
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<EventArgs> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication { add { } remove { } }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdEvents.Post(() =>
-            {
-                _loaded = true;
-                AdEvents.Raise(OnAdLoaded, this);
-            });
+            Load();
         }
 
-        public bool IsLoaded()
+        protected override void OnPlayed()
         {
-            return _loaded;
-        }
-
-        public void Show()
-        {
-            if (_loaded)
-            {
-                _loaded = false;
-                AdEvents.Post(() =>
-                {
-                    AdEvents.Raise(OnAdOpening, this);
-                    AdEvents.Raise(OnAdStarted, this);
-                    AdEvents.Raise(OnAdRewarded, this);
-                    AdEvents.Raise(OnAdClosed, this);
-                });
-            }
+            AdEvents.Raise(OnAdStarted, this);
+            AdEvents.Raise(OnAdRewarded, this);
         }
     }
 
