@@ -182,6 +182,14 @@ public class App : Base.StateMachine
                 }
                 return;
             }
+
+            Base.Core.IAPMgr.Purchase(TestIAP.ID, skuID, (code, purchasedSkuID) =>
+            {
+                if (_onCompleted != null)
+                {
+                    _onCompleted(code == 0, _currencyType, _currencyCount);
+                }
+            });
         }
     }
 

@@ -93,18 +93,7 @@ public class DynamicObject : MonoBehaviour
 
         MoveAlongRoadway(distance);
         MoveAcrossLanes(dt);
-
-        LanePoint point = _roadway.GetPoint(CurStatus.RoadwayMileage);
-        Vector3 right = Quaternion.LookRotation(point.Direction) * Vector3.right;
-        Vector3 position = point.Position;
-        if (IsPlayer && AreaManager.Instance.AreaRoot != null)
-        {
-            // The world is shifted so that the player's sample point becomes the origin.
-            AreaManager.Instance.OnPlayerSamplePointUpdate(point);
-            position = Vector3.zero;
-        }
-        ThisTransform.position = position + right * CurStatus.RoadwayHorizontal;
-        ThisTransform.rotation = Quaternion.LookRotation(Reverse ? -point.Direction : point.Direction);
+        PlaceOnRoadway();
 
         if (_detection)
         {
@@ -129,7 +118,7 @@ public class DynamicObject : MonoBehaviour
 
     /// <summary>
     /// Back to the start: lowest speed, no mileage, on the first block's roadway (if any) in the
-    /// start lane, stopped, detection on.
+    /// start lane and placed there, stopped, detection on.
     /// </summary>
     public virtual void Reset()
     {
@@ -156,6 +145,10 @@ public class DynamicObject : MonoBehaviour
 
         IsStart = false;
         ToggleDetection(true);
+        if (_roadway != null)
+        {
+            PlaceOnRoadway();
+        }
     }
 
     /// <summary>
@@ -254,6 +247,21 @@ public class DynamicObject : MonoBehaviour
         region.Center = position + rotation * local;
         region.HalfExtents = new Vector3(width * laneWidth * 0.5f, ObjBounds.extents.y, ObjBounds.extents.z);
         region.Orientation = rotation;
+    }
+
+    private void PlaceOnRoadway()
+    {
+        LanePoint point = _roadway.GetPoint(CurStatus.RoadwayMileage);
+        Vector3 right = Quaternion.LookRotation(point.Direction) * Vector3.right;
+        Vector3 position = point.Position;
+        if (IsPlayer && AreaManager.Instance.AreaRoot != null)
+        {
+            // The world is shifted so that the player's sample point becomes the origin.
+            AreaManager.Instance.OnPlayerSamplePointUpdate(point);
+            position = Vector3.zero;
+        }
+        ThisTransform.position = position + right * CurStatus.RoadwayHorizontal;
+        ThisTransform.rotation = Quaternion.LookRotation(Reverse ? -point.Direction : point.Direction);
     }
 
     private void MoveAlongRoadway(float distance)

@@ -299,9 +299,9 @@ public class GamePlayer : MonoBehaviour
 
     private void OnImpactCar(Car car)
     {
-        // A car going the same way that is behind the player, by roadway mileage, does not end the
-        // game.
-        if (car.Reverse == _car.Reverse && car.CurStatus.RoadwayMileage < _car.CurStatus.RoadwayMileage)
+        // A car going the same way that is behind the player, along the player's heading, does not
+        // end the game.
+        if (car.Reverse == _car.Reverse && Vector3.Dot(car.ThisTransform.position - _car.ThisTransform.position, _car.ThisTransform.forward) < 0)
             return;
         _car.AudioMgr.PlayAudioCrash();
         if (GameOverEvent != null)

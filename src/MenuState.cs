@@ -100,7 +100,7 @@ public class MenuState : Base.State
         {
             int id = carIDs[i];
             IDictionary<int, object> cfg = CarCfg.GetCfg(id);
-            CarArchiveObject obj = new CarArchiveObject();
+            CarArchiveObject obj = i < CarArchiveObjList.Count ? CarArchiveObjList[i] : new CarArchiveObject();
             CarArchive ar = null;
             playerData.GetCarArchive(id, out ar);
             if (ar != null)
@@ -116,7 +116,10 @@ public class MenuState : Base.State
                 obj.AssetID = id;
             }
             obj.AssetName = "Car/" + cfg[(int)CarCfg.Key.AssetName];
-            CarArchiveObjList.Add(obj);
+            if (i == CarArchiveObjList.Count)
+            {
+                CarArchiveObjList.Add(obj);
+            }
 
             if (archive != null && obj.AssetID == archive.AssetID)
                 CarIndex = i;

@@ -86,12 +86,11 @@ public class XluaScriptImpl : ScriptImpl
         meta.Get("Update", out Update);
         Action OnGUI = null;
         meta.Get("OnGUI", out OnGUI);
-        Action func = null;
-        // Only the named function is invoked. args are not passed to it.
+        LuaFunction func = null;
         meta.Get(functionName, out func);
         if (func != null)
         {
-            func();
+            func.Call(args);
         }
     }
 

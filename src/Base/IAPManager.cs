@@ -31,6 +31,15 @@ namespace Base
             iap.OnRegister(skuIDs, skuTypes);
         }
 
+        public void Purchase(int iapID, string skuID, Action<int, string> callback)
+        {
+            IAP iap;
+            if (_iaps.TryGetValue(iapID, out iap))
+            {
+                iap.Purchase(skuID, callback);
+            }
+        }
+
         public void Update()
         {
             foreach (IAP iap in new List<IAP>(_iaps.Values))

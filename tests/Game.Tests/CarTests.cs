@@ -23,7 +23,8 @@ public class CarTests
         return car.TfBody.Find("light/" + name).GetComponent<Animator>();
     }
 
-    // Job 11: CreateCar assembles the model: wheel pivots, the paint on the renderer's own material, the layers.
+    // Job 11: CreateCar assembles the model: wheel pivots, the paint on the renderer's own material, the layers; the car
+    // stands in the start lane at the road's start.
     [Fact]
     public void CreateCarAssemblesWheelsPaintAndLayers()
     {
@@ -45,6 +46,7 @@ public class CarTests
         Assert.Equal(CarManager.PlayerLayer, car.gameObject.layer);
         Assert.Equal(CarManager.PlayerLayer, car.TfCar.Find("col").gameObject.layer);
         Assert.Equal(CarManager.CarLayer, npc.TfCar.Find("col").gameObject.layer);
+        Assert.Equal(new Vector3(InfiniteRoadway.LaneHorizontals[1], 0, 0), npc.transform.position);
     }
 
     // Throttle on the Vertical axis takes the car to top speed, up through every gear, the RPM following; braking slows it.

@@ -10,7 +10,8 @@ public class DataTests
         return (PlayerData)Framework.Model.GetData(PlayerData.ID);
     }
 
-    // Job 7: free pays nothing, enough currency pays, too little with no SKU to buy fails; too little with a SKU leaves the purchase open.
+    // Job 7: free pays nothing, enough currency pays, too little with no SKU to buy fails; too little with a SKU buys it
+    // through the test store, which answers after a second.
     [Fact]
     public void PayChecksTheCurrencyThenTheStore()
     {
@@ -24,10 +25,13 @@ public class DataTests
         Assert.Empty(results);
         Game.App.Pay((int)PlayerArchive.CurrencyType.Copper, 300, done);
         Assert.Equal(new[] { "True 0 300" }, results);
-        Game.App.Pay((int)PlayerArchive.CurrencyType.Copper, 301, done);
-        Assert.Single(results);
         Game.App.Pay((int)PlayerArchive.CurrencyType.ADS, 1, done);
         Assert.Equal("False 3 1", results[1]);
+        Game.App.Pay((int)PlayerArchive.CurrencyType.Copper, 5000, done);
+        World.Frames(29);
+        Assert.Equal(2, results.Count);
+        World.Frames(2);
+        Assert.Equal("True 0 5000", results[2]);
     }
 
     // Job 8: the archive saved by RefreshCar is what the next start loads instead of making a new one.

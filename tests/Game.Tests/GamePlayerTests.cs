@@ -91,14 +91,15 @@ public class GamePlayerTests
         Assert.InRange(player.PassCountdown, 0.5f, 1.5f);
     }
 
-    // Running into a car ahead fails the run; a car catching up from behind is detected but ignored.
+    // Running into a car ahead fails the run; a car catching up from behind is detected but ignored. Each contact
+    // happens across the end of the first 200 m block, with the front car already on the next block.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void CrashIntoACarAheadFailsAndACarBehindIsIgnored(bool ahead)
     {
-        GamePlayer player = Play(PassModeTemplate.NCd_NCp_NTp, ahead ? 50 : 10, ahead ? 0 : 60, Pass(PassCfgInfo.PointType.NullPoint, 5000, 0));
-        Car npc = Npc(ahead ? 60 : 0, 1, ahead ? 10 : 50);
+        GamePlayer player = Play(PassModeTemplate.NCd_NCp_NTp, ahead ? 50 : 10, ahead ? 190 : 199, Pass(PassCfgInfo.PointType.NullPoint, 5000, 0));
+        Car npc = Npc(ahead ? 199.9f : 190, 1, ahead ? 10 : 50);
         List<Car> hits = new List<Car>();
         player.GetComponent<Car>().ImpactCarEvent += car => hits.Add(car);
 

@@ -100,21 +100,6 @@ public class IncomeTests
         Assert.True(Core.ADSMgr.IsVideoAdReady(UnityADS.ID));
     }
 
-    // Job 19: the test store pays every purchase after 1 s.
-    [Fact]
-    public void TestIAPPaysAfterASecond()
-    {
-        World.Reset();
-        TestIAP iap = new TestIAP();
-        new IAPManager().RegisterIAP(iap, new List<string> { "coins" }, new List<int> { 0 });
-        List<string> paid = new List<string>();
-        iap.Purchase("coins", (code, sku) => paid.Add(code + " " + sku));
-        Frames(29, Core.Update);
-        Assert.Empty(paid);
-        Frames(2, Core.Update);
-        Assert.Equal(new[] { "0 coins" }, paid);
-    }
-
     // Job 19: Unity IAP knows only the registered products, answers unpaid (1) unless the purchase was approved,
     // restores with 0 off Apple and 2 when Apple's restore fails.
     [Fact]

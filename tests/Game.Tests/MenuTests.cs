@@ -33,7 +33,8 @@ public class MenuTests
         }
     }
 
-    // Job 3: the garage arrives while the menu loads its scene: progress reaches observers, render settings and music follow; exit hides the garage and stops the music.
+    // Job 3: the garage arrives while the menu loads its scene: progress reaches observers, render settings and music follow; exit hides the garage and stops the music;
+    // coming back keeps one entry per car, read afresh.
     [Fact]
     public void GarageMenuLoadsPlaysMusicAndHidesTheGarageOnExit()
     {
@@ -71,6 +72,14 @@ public class MenuTests
         Assert.False(garage.activeSelf);
         Assert.False(music.isPlaying);
         Assert.False(App.StartAutoGraphicsQuality);
+
+        ((PlayerData)Framework.Model.GetData(PlayerData.ID)).RefreshCar(new CarArchive { AssetID = 3, PowerIndex = 1, PaintColorIndex = 2 });
+        Game.App.ChangeState(MenuState.ID);
+        World.Frames(3);
+        MenuState menu = (MenuState)Game.App.GetState(MenuState.ID);
+        Assert.Equal(3, menu.CarArchiveObjList.Count);
+        Assert.Equal(1, menu.CarArchiveObjList[menu.CarIndex].PowerIndex);
+        Assert.Equal(2, menu.CarArchiveObjList[menu.CarIndex].PaintColorIndex);
     }
 
     // Job 3: entering the menu applies the saved graphics quality to the menu camera's image effects (1: no depth of field).

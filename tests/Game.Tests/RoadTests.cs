@@ -64,7 +64,8 @@ public class RoadTests
         Assert.Equal(800, AreaManager.Instance.TotalMileage);
     }
 
-    // The player leaving its second block adds a block at the far end and drops the first; Restart rebuilds from row 0.
+    // The player leaving its second block adds a block at the far end and drops the first; a car made then stands on the
+    // first block, not on the player; Restart rebuilds from row 0.
     [Fact]
     public void PlayerLeavingBlocksRollsTheWindowAndRestartRebuildsIt()
     {
@@ -89,6 +90,12 @@ public class RoadTests
         Assert.True((car.transform.position - new Vector3(InfiniteRoadway.LaneHorizontals[1], 0, 0)).magnitude < 1e-3f);
         Transform passPoints = AreaManager.Instance.AreaRoot.Find("DP_PassPoint");
         Assert.Equal(5, passPoints.childCount);
+
+        List<Car> hits = new List<Car>();
+        car.ImpactCarEvent += hits.Add;
+        CarManager.Instance.CreateCar(new CarSetting { AssetName = "Car/Racer", ControlType = CarSetting.CarControlType.NPCTraffic });
+        World.Drive(1);
+        Assert.Empty(hits);
 
         AreaManager.Instance.OnOutOfRoadway(uid + 1, blocks[0].Roadway);
         Assert.Equal("Block_1", blocks[0].name);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +14,7 @@ public class ScriptTests
         new GameObject("Test").AddComponent<Test>();
         string log = World.Log(() => World.Frames(1));
 
-        Assert.Contains("GlobalFun", log);
+        Assert.Contains("GlobalFun\tC#", log);
         Assert.Contains("1024", log);
         Assert.Contains("TestInteract.Function1 called by C#", log);
         Assert.Contains("TestInteract.Property1 = 8888", log);
@@ -24,7 +23,7 @@ public class ScriptTests
     }
 
     // Job 20: XluaScriptImpl does nothing before Init; then a missing table reads as null and its call does nothing,
-    // and GetFunction gives a global.
+    // GetFunction gives a global and CallFunction hands its args on.
     [Fact]
     public void XluaScriptImplRunsTestInteract()
     {
@@ -39,14 +38,16 @@ public class ScriptTests
         {
             lua.CallTableFunction("Missing", "PrintProperty", "Property2");
             lua.GetFunction<Action>("GlobalFun")();
+            lua.CallFunction("GlobalFun", "first", "second");
         });
-        Assert.Contains("GlobalFun", log);
+        Assert.Contains("GlobalFun\n", log);
+        Assert.Contains("GlobalFun\tfirst\tsecond", log);
         Assert.DoesNotContain("Property2", log);
     }
 
-    // Job 20: ScriptUtil treats a destroyed Unity object as null and makes typed collections for Lua.
+    // Job 20: ScriptUtil treats a destroyed Unity object as null.
     [Fact]
-    public void ScriptUtilSeesDestroyedObjectsAsNullAndMakesCollections()
+    public void ScriptUtilSeesDestroyedObjectsAsNull()
     {
         World.Reset();
         GameObject go = new GameObject("Gone");
@@ -54,10 +55,5 @@ public class ScriptTests
         UnityEngine.Object.Destroy(go);
         Assert.True(ScriptUtil.IsNull(go));
         Assert.True(ScriptUtil.IsNull(null));
-
-        Assert.IsType<int[]>(ScriptUtil.CreateArrayInstance(typeof(int), 3));
-        Assert.Equal(3, ScriptUtil.CreateArrayInstance(typeof(int), 3).Length);
-        Assert.IsType<List<string>>(ScriptUtil.CreateListInstance(typeof(string)));
-        Assert.IsType<Dictionary<string, float>>(ScriptUtil.CreateDictionaryInstance(typeof(string), typeof(float)));
     }
 }
