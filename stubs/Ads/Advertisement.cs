@@ -22,8 +22,10 @@ namespace UnityEngine.Advertisements
             Show(placementId, null);
         }
 
+        // Nothing is drawn here: showing an ad is logged.
         public static void Show(string placementId, ShowOptions showOptions)
         {
+            Debug.Log("[Advertisement] shown " + placementId);
             if (showOptions != null && showOptions.resultCallback != null)
             {
                 showOptions.resultCallback(_initialized ? ShowResult.Finished : ShowResult.Failed);

@@ -71,9 +71,10 @@ namespace GoogleMobileAds.Api
             });
         }
 
-        // Nothing is drawn here, so showing, hiding and destroying a banner change nothing.
+        // Nothing is drawn here: showing a banner is logged, hiding and destroying it change nothing.
         public void Show()
         {
+            Debug.Log("[BannerView] shown");
         }
 
         public void Hide()

@@ -135,8 +135,10 @@ namespace UnityEngine.Purchasing
     {
         private static bool _approveNextPurchase;
 
+        // A new store starts unapproved, so an approval left unused does not carry over to it.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            _approveNextPurchase = false;
             Store store = new Store(listener, new ProductCollection(builder.Products.ToArray()));
             listener.OnInitialized(store, store);
         }

@@ -155,17 +155,48 @@ namespace UnityEngine
         }
     }
 
-    // Immediate-mode GUI with nobody to click: buttons report no click, toggles keep their value.
+    // Immediate-mode GUI. The host clicks with Click, a point in GUI coordinates (pixels from the screen's top-left):
+    // during the next frame's OnGUI pass the first Button or Toggle whose rect holds the point takes it once; a click
+    // that no control takes is dropped at the end of that frame.
     public class GUI
     {
+        private static Vector2? _nextClick;
+        private static Vector2? _click;
+
+        public static void Click(Vector2 point)
+        {
+            _nextClick = point;
+        }
+
         public static bool Button(Rect position, string text)
         {
-            return false;
+            return TakeClick(position);
         }
 
         public static bool Toggle(Rect position, bool value, string text)
         {
-            return value;
+            return TakeClick(position) ? !value : value;
+        }
+
+        internal static void BeginFrame()
+        {
+            _click = _nextClick;
+            _nextClick = null;
+        }
+
+        internal static void EndFrame()
+        {
+            _click = null;
+        }
+
+        private static bool TakeClick(Rect position)
+        {
+            if (_click == null || !position.Contains(_click.Value))
+            {
+                return false;
+            }
+            _click = null;
+            return true;
         }
 
         public static void Label(Rect position, string text)

@@ -397,8 +397,19 @@ namespace UnityEngine
     // Only passed to GUI, which draws nothing, so nothing is kept.
     public struct Rect
     {
+        private float _x, _y, _width, _height;
+
         public Rect(float x, float y, float width, float height)
         {
+            _x = x;
+            _y = y;
+            _width = width;
+            _height = height;
+        }
+
+        internal bool Contains(Vector2 point)
+        {
+            return point.x >= _x && point.x < _x + _width && point.y >= _y && point.y < _y + _height;
         }
     }
 

@@ -16,6 +16,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
+            GUI.BeginFrame();
             // Start of behaviours that became live during another Start runs in the same frame.
             for (List<MonoBehaviour> pending = Behaviours(false); pending.Count > 0; pending = Behaviours(false))
             {
@@ -39,6 +40,7 @@ namespace UnityEngine
                     }
                 }
             }
+            GUI.EndFrame();
         }
 
         // Destroys every scene object, empties the Resources table, resets Time and Input.

@@ -130,11 +130,12 @@ public class CarTests
         Assert.False(task.Request.IsDone);
 
         World.Drive(20);
-        task.OnCompleted();
 
         Assert.False(Light(car, "light_turn_r").GetBool("Show"));
         Assert.True(task.Request.IsDone);
         Assert.Equal("right", Assert.Single(done));
+        task.OnCompleted();
+        Assert.Single(done);
     }
 
     // Invincible: the animator bool is set, the collider is off and nothing ahead is detected; switching back detects again.

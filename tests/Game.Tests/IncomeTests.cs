@@ -83,21 +83,79 @@ public class IncomeTests
         Assert.True(ads.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Jobs 18 and 19: the AdMob, Unity Ads and IAP test screens run without error and the ads Test_AdMob registers (over a never-ready one) become ready.
+    // Job 18: Test_AdMob's screen (its ads registered over a never-ready one) turns the three requests off, plays and
+    // stops the banner, plays the interstitial and the rewarded video; none is requested again until the requests are
+    // back on.
     [Fact]
-    public void TestScreensRunAndTheirAdsBecomeReady()
+    public void AdMobScreenTogglesRequestsAndPlaysReadyAds()
     {
         World.Reset();
         Core.ADSMgr.RegisterADS(new ADS(AdMobADS.ID));
-        GameObject screens = new GameObject("Screens");
-        screens.AddComponent<Test_AdMob>();
-        screens.AddComponent<Test_UnityAds>();
-        screens.AddComponent<Test_IAP>();
-        string log = World.Log(() => World.Frames(3));
+        new GameObject("Screen").AddComponent<Test_AdMob>();
+        World.Frames(2);
+        float[] rows = { 400, 500, 600 };
 
-        Assert.DoesNotContain("Error: ", log);
+        string log = World.Log(() =>
+        {
+            foreach (float y in rows)
+            {
+                World.Click(600, y);
+            }
+            World.Click(1000, 400);
+            World.Click(1300, 400);
+            World.Click(1000, 500);
+            World.Click(1000, 600);
+            World.Frames(310);
+        });
+        Assert.Contains("[BannerView] shown", log);
+        Assert.Contains("[OnInterstitialAdOpening]", log);
+        Assert.Contains("{AdMobADS}\tPlayRewardedVideoAd Return : 0", log);
+        Assert.False(Core.ADSMgr.IsBannerAdReady(AdMobADS.ID) || Core.ADSMgr.IsInterstitialAdReady(AdMobADS.ID) || Core.ADSMgr.IsRewardedVideoAdReady(AdMobADS.ID));
+
+        foreach (float y in rows)
+        {
+            World.Click(600, y);
+        }
+        World.Frames(310);
         Assert.True(Core.ADSMgr.IsBannerAdReady(AdMobADS.ID) && Core.ADSMgr.IsInterstitialAdReady(AdMobADS.ID) && Core.ADSMgr.IsRewardedVideoAdReady(AdMobADS.ID));
-        Assert.True(Core.ADSMgr.IsVideoAdReady(UnityADS.ID));
+    }
+
+    // Job 18: Test_UnityAds' screen plays the video and the rewarded video once ready; the rewarded one logs its answer.
+    [Fact]
+    public void UnityAdsScreenPlaysTheVideos()
+    {
+        World.Reset();
+        new GameObject("Screen").AddComponent<Test_UnityAds>();
+        World.Frames(2);
+
+        string log = World.Log(() =>
+        {
+            World.Click(900, 450);
+            World.Click(900, 630);
+        });
+
+        Assert.Contains("[Advertisement] shown video", log);
+        Assert.Contains("{UnityADS}\tPlayRewardedVideoAd Return : 0", log);
+    }
+
+    // Job 19: Test_IAP's screen loads the IAP test level, which is missing, and its MainMenu button goes back.
+    [Fact]
+    public void IAPScreenOpensTheTestLevelAndGoesBack()
+    {
+        World.Reset();
+        new GameObject("Screen").AddComponent<Test_IAP>();
+        World.Frames(1);
+
+        string log = World.Log(() =>
+        {
+            World.Click(900, 500);
+            World.Click(1500, 1000);
+            World.Click(900, 500);
+        });
+
+        Assert.Equal(3, log.Split("' couldn't be loaded").Length - 1);
+        Assert.Contains("Scene 'Test_OpenIAP'", log);
+        Assert.Contains("Scene 'Clearup'", log);
     }
 
     // Job 19: Unity IAP knows only the registered products, answers unpaid (1) unless the purchase was approved,

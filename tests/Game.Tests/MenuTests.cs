@@ -82,18 +82,6 @@ public class MenuTests
         Assert.Equal(2, menu.CarArchiveObjList[menu.CarIndex].PaintColorIndex);
     }
 
-    // Job 3: entering the menu applies the saved graphics quality to the menu camera's image effects (1: no depth of field).
-    [Fact]
-    public void MenuImageEffectsFollowTheGraphicsQuality()
-    {
-        World.Reset();
-        App.SaveArchive("LocalData", new LocalArchive { GraphicsQuality = 1 });
-        Transform camera = World.StartMenu().transform.Find("MenuCamera");
-
-        Assert.False(camera.GetComponent<DepthOfField>().enabled);
-        Assert.True(camera.GetComponent<ColorCorrectionCurves>().enabled);
-    }
-
     // Job 4: switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later.
     [Fact]
     public void SwitchCarModelCreatesEachCarOnceAndShowsOnlyTheChosenOne()

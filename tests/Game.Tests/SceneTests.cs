@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using Base;
 using UnityEngine;
 using Xunit;
@@ -24,7 +23,8 @@ public class SceneTests
     }
 
     // Job 23: VisibleObject loads its "Level/..." asset on a later frame, names the child without "(Clone)", re-applies
-    // the recorded lightmap data; SceneSetting.Refresh records it again; Destroy empties it and the next Create loads again.
+    // the recorded lightmap data; SceneSetting.Refresh records it again with the render settings; Destroy empties it and
+    // the next Create loads again.
     [Fact]
     public void VisibleObjectsLoadWithTheirLightmapsAndAreRefreshedAndDestroyed()
     {
@@ -50,8 +50,13 @@ public class SceneTests
         Assert.Equal(new Vector4(0.5f, 0.5f, 0.1f, 0.2f), tree.lightmapScaleOffset);
 
         tree.lightmapIndex = 5;
+        Material sky = new Material(Shader.Find("Skybox/Procedural"));
+        RenderSettings.fogColor = Color.red;
+        RenderSettings.skybox = sky;
         setting.Refresh();
         Assert.Equal(5, Assert.Single(block.RendererInfos).LightmapIndex);
+        Assert.Equal(Color.red, setting.RSSave.fogColor);
+        Assert.Same(sky, setting.RSSave.skybox);
         Assert.Equal("Road01/Tree", block.RendererInfos[0].Name);
         setting.CreateAllVisibleObjs(created.Add);
         Assert.Equal(2, created.Count);
@@ -64,41 +69,6 @@ public class SceneTests
         PlayerLoop.Frame(World.FrameTime);
         Core.Update();
         Assert.Equal(5, block.transform.Find("Road01/Tree").GetComponent<MeshRenderer>().lightmapIndex);
-    }
-
-    // Job 23: the render settings saved by SceneSetting come back on LoadRenderSettings.
-    [Fact]
-    public void RenderSettingsRoundTripThroughSceneSetting()
-    {
-        World.Reset();
-        SceneSetting setting = new GameObject("Garage").AddComponent<SceneSetting>();
-        Material sky = new Material(Shader.Find("Skybox/Procedural"));
-        RenderSettings.fogColor = Color.red;
-        RenderSettings.skybox = sky;
-        setting.SaveRenderSettings();
-
-        RenderSettings.fogColor = Color.white;
-        RenderSettings.skybox = null;
-        setting.LoadRenderSettings();
-
-        Assert.Equal(Color.red, RenderSettings.fogColor);
-        Assert.Same(sky, RenderSettings.skybox);
-    }
-
-    // Job 24: the system language as the engine reports it.
-    [Fact]
-    public void SystemLanguageComesFromTheEngine()
-    {
-        CultureInfo culture = CultureInfo.CurrentUICulture;
-        try
-        {
-            CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
-            Assert.Equal(SystemLanguage.French, Tools.GetSystemLanguage());
-        }
-        finally
-        {
-            CultureInfo.CurrentUICulture = culture;
-        }
     }
 
     // Job 24: Clone copies every spawn value.

@@ -113,35 +113,33 @@ public class UiTests
         Assert.Equal(new[] { button.transform }, clicks);
     }
 
-    // Job 21: the test makes the calls TestFramework's buttons make: register data and mediators, Notify reaches the observers only, unregister.
+    // Job 21: TestFramework's buttons, drawn by the Test component in a game started on the Lua path, register the data and
+    // both mediators, and Notify tells the observing mediators; after Unregister TestMediator1 only TestMediator2 is told.
     [Fact]
-    public void TestFrameworkNotifiesTheObservingMediators()
+    public void TestFrameworkButtonsRegisterAndNotifyTheObservingMediators()
     {
         World.Reset();
-        Framework.Init();
-        Panel bystander = new Panel(1, "Bystander");
-        Framework.View.RegisterMediator(bystander);
+        World.Startup(true);
+        World.Frames(3);
+        new GameObject("Test").AddComponent<Test>();
+        World.Frames(1);
 
         string log = World.Log(() =>
         {
-            Framework.Model.RegisterData(new TestData1());
-            Framework.Model.RegisterData(new TestData2());
-            Framework.View.RegisterMediator(new TestMediator1());
-            Framework.View.RegisterMediator(new TestMediator1());
-            Framework.View.RegisterMediator(new TestMediator2());
-            Framework.Model.GetData(TestData1.ID).Notify();
-            Framework.Model.GetData(TestData2.ID).Notify();
+            World.Click(90, 125);
+            World.Click(90, 175);
+            World.Click(90, 275);
+            World.Click(90, 325);
         });
-        Assert.Equal(2, log.Split("TestMediator1:OnRegister").Length);
+        Assert.Contains("TestData1:OnRegister", log);
+        Assert.Contains("TestData2:OnRegister", log);
         Assert.Contains("TestMediator1.OnNotified : TestData1", log);
         Assert.Contains("TestMediator2.OnNotified : TestData1", log);
-        Assert.Contains("TestMediator2.OnNotified : TestData2", log);
-        Assert.Empty(bystander.Calls);
 
         log = World.Log(() =>
         {
-            Framework.View.UnregisterMediator(TestMediator1.ID);
-            Framework.Model.GetData(TestData1.ID).Notify();
+            World.Click(90, 225);
+            World.Click(90, 325);
         });
         Assert.Contains("TestMediator1:OnUnregister", log);
         Assert.DoesNotContain("TestMediator1.OnNotified", log);

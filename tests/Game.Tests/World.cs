@@ -45,6 +45,15 @@ public static class World
         }
     }
 
+    /// <summary>
+    /// A click at a point in GUI coordinates (pixels from the screen's top-left), taken in one frame.
+    /// </summary>
+    public static void Click(float x, float y)
+    {
+        GUI.Click(new Vector2(x, y));
+        Frames(1);
+    }
+
     public static Transform Child(Transform parent, string name)
     {
         Transform child = new GameObject(name).transform;
