@@ -394,7 +394,7 @@ namespace UnityEngine
         }
     }
 
-    // Only passed to GUI, which draws nothing, so nothing is kept.
+    // Only passed to GUI, which draws nothing; it is kept for GUI to find which control a click falls in.
     public struct Rect
     {
         private float _x, _y, _width, _height;
