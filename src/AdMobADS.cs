@@ -84,6 +84,8 @@ public class AdMobADS : ADS
         RewardBasedVideoAd.Instance.OnAdRewarded -= OnRewardedVideoAdRewarded;
         RewardBasedVideoAd.Instance.OnAdClosed -= OnRewardedVideoAdClosed;
         RewardBasedVideoAd.Instance.OnAdLeavingApplication -= OnRewardedVideoAdLeavingApplication;
+        DestoryBannerAd();
+        DestoryInterstitialAd();
 	}
 
     public override bool IsBannerAdReady

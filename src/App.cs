@@ -369,14 +369,14 @@ public class App : Base.StateMachine
             }
         }
 
-        if (Screen.orientation == ScreenOrientation.Portrait)
+        if (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown)
         {
-            // This is integer division, so for example 1920/1080 gives 1.
-            LocalData.Resolution.QualityDefault.Radio = Screen.height / Screen.width;
+            // The long side over the short one, for example 1920/1080 gives 1.78.
+            LocalData.Resolution.QualityDefault.Radio = (float)Screen.height / Screen.width;
         }
         else
         {
-            LocalData.Resolution.QualityDefault.Radio = Screen.width / Screen.height;
+            LocalData.Resolution.QualityDefault.Radio = (float)Screen.width / Screen.height;
         }
 
         localData.RefreshLanguage(localData.Archive.Language);

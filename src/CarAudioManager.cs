@@ -238,12 +238,13 @@ public class CarAudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The source type is picked by suffix, checked in the order engine, skid, crash. If one
-    /// configured name is a suffix of another, the earlier branch takes the source.
+    /// The source type is picked by suffix, checked in the order engine, skid, crash; a sound that
+    /// is not configured takes no source. If one configured name is a suffix of another, the
+    /// earlier branch takes the source.
     /// </summary>
     public void OnAudioCreate(string audioAssetName, AudioSource source)
     {
-		if (audioAssetName.EndsWith(_car.Setting.Audio.Engine))
+		if (!string.IsNullOrEmpty(_car.Setting.Audio.Engine) && audioAssetName.EndsWith(_car.Setting.Audio.Engine))
         {
             _audioEngine = source;
             _audioEngine.playOnAwake = false;
@@ -258,12 +259,13 @@ public class CarAudioManager : MonoBehaviour
 				PlayAudioEngine();
 			}
         }
-		else if (audioAssetName.EndsWith(_car.Setting.Audio.Skid))
+		else if (!string.IsNullOrEmpty(_car.Setting.Audio.Skid) && audioAssetName.EndsWith(_car.Setting.Audio.Skid))
         {
             _audioSkid = source;
             _audioSkid.playOnAwake = false;
 			_audioSkid.maxDistance = 10;
             _audioSkid.loop = true;
+			_audioSkid.mute = _allMute;
             // Starts silent; AudioSkidUpdate fades it in.
             _audioSkid.volume = 0;
 
@@ -278,6 +280,7 @@ public class CarAudioManager : MonoBehaviour
             _audioCrash.playOnAwake = false;
 			_audioCrash.maxDistance = 10;
             _audioCrash.loop = false;
+			_audioCrash.mute = _allMute;
 			_audioCrash.volume = _car.Setting.Audio.CrashVolumeMax * _allVolume;
         }
     }

@@ -148,8 +148,9 @@ public static class CarCfg
             {
                 if (!string.IsNullOrEmpty(topSpeed2[j]))
                 {
-                    // Top speed levels are parsed as floats. The other levels are ints.
-                    topSpeed0.Add(float.Parse(topSpeed2[j]));
+                    // Top speed levels are parsed as floats, with a '.' decimal point whatever the
+                    // device's locale. The other levels are ints.
+                    topSpeed0.Add(float.Parse(topSpeed2[j], System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             cfg[(int)Key.TopSpeed] = topSpeed0;
@@ -355,19 +356,19 @@ public static class CarCfg
         List<int> power = (List<int>)carCfg[(int)Key.Power];
         List<int> firstPower = (List<int>)_firstCarCfg[(int)Key.Power];
         List<int> lastPower = (List<int>)_lastCarCfg[(int)Key.Power];
-        // Unlike GetPlayerCarSetting, these indices are not clamped. Equal first and last values
-        // also divide by zero.
-        float powerRate = ((float)power[carArchive.PowerIndex] - firstPower[0]) / (lastPower[lastPower.Count - 1] - firstPower[0]);
+        // As in GetPlayerCarSetting, an index past the last level uses the top level. Equal first
+        // and last values divide by zero.
+        float powerRate = ((float)power[Mathf.Min(carArchive.PowerIndex, power.Count - 1)] - firstPower[0]) / (lastPower[lastPower.Count - 1] - firstPower[0]);
 
         List<float> topSpeed = (List<float>)carCfg[(int)Key.TopSpeed];
         List<float> firstTopSpeed = (List<float>)_firstCarCfg[(int)Key.TopSpeed];
         List<float> lastTopSpeed = (List<float>)_lastCarCfg[(int)Key.TopSpeed];
-        float topSpeedRate = (topSpeed[carArchive.TopSpeedIndex] - firstTopSpeed[0]) / (lastTopSpeed[lastTopSpeed.Count - 1] - firstTopSpeed[0]);
+        float topSpeedRate = (topSpeed[Mathf.Min(carArchive.TopSpeedIndex, topSpeed.Count - 1)] - firstTopSpeed[0]) / (lastTopSpeed[lastTopSpeed.Count - 1] - firstTopSpeed[0]);
 
         List<int> brake = (List<int>)carCfg[(int)Key.Brake];
         List<int> firstBrake = (List<int>)_firstCarCfg[(int)Key.Brake];
         List<int> lastBrake = (List<int>)_lastCarCfg[(int)Key.Brake];
-        float brakeRate = ((float)brake[carArchive.BrakeIndex] - firstBrake[0]) / (lastBrake[lastBrake.Count - 1] - firstBrake[0]);
+        float brakeRate = ((float)brake[Mathf.Min(carArchive.BrakeIndex, brake.Count - 1)] - firstBrake[0]) / (lastBrake[lastBrake.Count - 1] - firstBrake[0]);
 
         float carRating = powerRate * 0.5f + topSpeedRate * 0.3f + brakeRate * 0.2f;
         // With example weighted rates of 0.4, the rating is 1 + 0.4 × 4 = 2.6. The top car at full

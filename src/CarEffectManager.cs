@@ -476,6 +476,12 @@ public class CarEffectManager : MonoBehaviour
         if (_car.CurInput.Back >= 0.01f && _car.CurStatus.Speed >= (_car.CurAttribute.SpeedMin + 0.1f))
         {
 			_FLWheelSkidmarkIntensity = Mathf.Lerp(_FLWheelSkidmarkIntensity, 1, Time.deltaTime);
+            // The mark goes where the wheel is now, half a wheel diameter below its centre.
+            if (_car.D_Wheels != null && _car.D_Wheels.Count > 0 && _car.D_Wheels[0] != null)
+            {
+                _FLWheelSkidPoint = _car.D_Wheels[0].position - _car.D_Wheels[0].up * _car.WheelDiameter * 0.5f;
+                _FLWheelSkidNormal = _car.D_Wheels[0].up;
+            }
 			_lastFLWheelSkidmarkIndex = _cpFxTyreSkidmark.AddSkidMark(_FLWheelSkidPoint, _FLWheelSkidNormal, 0, _lastFLWheelSkidmarkIndex);
         }
         else

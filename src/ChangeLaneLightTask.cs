@@ -39,16 +39,20 @@ public class ChangeLaneLightTask : Base.Task
             _car.EffectMgr.ToggleTurnLight(false, true);
         }
 
-        // The task passes itself as the state so the timer callback can reach this instance.
+        // The task passes itself as the state so the timer callback can reach this instance; a
+        // task stopped before then is not completed.
         Base.Utility.WaitForTime(_time, (ar) =>
         {
             var result = (ChangeLaneLightTask)ar.AsyncState;
-            result.OnCompleted();
+            if (result._start)
+            {
+                result.OnCompleted();
+            }
         }, this);
     }
 
     /// <summary>
-    /// Turns the light off if stopped early; the timer may still call OnCompleted later.
+    /// Turns the light off if stopped early; the timer then does not call OnCompleted.
     /// </summary>
     public override void Stop()
     {

@@ -12,8 +12,8 @@ public class CreateSceneTask : Base.Task
     public string SceneName = string.Empty;
 
     /// <summary>
-    /// Two tasks for the same scene name are equal, but the hash code is not based on the name, so
-    /// hash-based sets and lookups will not see them as the same.
+    /// Two tasks for the same scene name are equal, and the hash code is the name's, so hash-based
+    /// sets and lookups see them as the same.
     /// </summary>
     public override bool Equals(object obj)
     {
@@ -23,7 +23,7 @@ public class CreateSceneTask : Base.Task
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return SceneName.GetHashCode();
     }
 
     public override void Start()

@@ -103,6 +103,7 @@ public class GamePlayer : MonoBehaviour
         Score = 0;
         Mileage = 0;
         Duration = 0;
+        ScoreMileage = 0;
         Overtake = 0;
         Combo = 0;
         ComboDeltaTime = 0;
@@ -163,6 +164,7 @@ public class GamePlayer : MonoBehaviour
     {
         _car.ImpactPassPointEvent -= OnImpactPassPoint;
         _car.ImpactCarEvent -= OnImpactCar;
+        _car.ImpactOtherEvent -= OnImpactOther;
     }
 
     private void Update()

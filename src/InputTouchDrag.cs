@@ -86,9 +86,8 @@ public class InputTouchDrag : MonoBehaviour {
 		// screen, including over other controls.
 		if (Input.touchCount == 1 && _lastFrameTouchCount != Input.touchCount) {
 			_dragStart = true;
-			// The anchor comes from mousePosition, which Unity fills from the first touch on
-			// mobile, while updates below read GetTouch(0).
-			_dragPosCurrent = Input.mousePosition; 
+			// The anchor is the touch that the updates below read.
+			_dragPosCurrent = Input.GetTouch(0).position;
 		}
 
 		if (_dragStart) {

@@ -88,8 +88,9 @@ public class InputTouchPinch : MonoBehaviour {
 	}
 
 	void UpdateVirtualAxes(float value) {
-		// This has no null guard, so an empty PinchAxisName leaves the axis unregistered and a
-		// pinch would throw.
-		_pinchVirtualAxis.Update (value);
+		// An empty PinchAxisName leaves the axis unregistered, and the value goes nowhere.
+		if (_pinchVirtualAxis != null) {
+			_pinchVirtualAxis.Update (value);
+		}
 	}
 }

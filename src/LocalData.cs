@@ -21,7 +21,7 @@ public class LocalData : Data
 
         public int Width;
         public int Height;
-        public int Radio;
+        public float Radio;
     }
 
     public static int ID = 652290147;

@@ -313,8 +313,8 @@ public class MenuState : Base.State
         car.ThisTransform.localRotation = Quaternion.identity;
         car.ThisTransform.localScale = Vector3.one;
 
-        // The created car is shown only if the selected car's config ID matches its asset ID;
-        // otherwise it stays hidden.
+        // The created car is shown only if it is the selected car's configured asset; a car that
+        // finishes after the player has switched to another one stays hidden.
         int playerID = CarArchiveObjList[menuState.CarIndex].AssetID;
         IDictionary<int, object> cfg = CarCfg.GetCfg(playerID);
 
@@ -328,7 +328,7 @@ public class MenuState : Base.State
             }
         }
 
-        if (playerID != (int)cfg[(int)CarCfg.Key.AssetID])
+        if ("Car/" + cfg[(int)CarCfg.Key.AssetName] != car.Setting.AssetName)
         {
             car.ThisTransform.gameObject.SetActive(false);
         }

@@ -24,12 +24,11 @@ class PreloadCarTask : Task
     }
 
     /// <summary>
-    /// The hash stays the base one, so equal tasks may hash differently and hashed lookups will not
-    /// match them.
+    /// Hashes the car data name, so equal tasks hash alike.
     /// </summary>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return CarDataName.GetHashCode();
     }
 
     public override void Start()

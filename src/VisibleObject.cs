@@ -64,10 +64,17 @@ public class VisibleObject : MonoBehaviour
             return;
         }
         // The child count stays zero until this load completes, so a repeated call starts another
-        // load.
+        // load; a load that finishes after another one made the child hands on that child.
         Core.AssetMgr.LoadBundleAsync(AssetPriorityLevel.Middle, DataName, (LoadObjectResult lor) =>
         {
-            if (lor.Obj != null)
+            if (_transform.childCount > 0)
+            {
+                if (onCompleted != null)
+                {
+                    onCompleted(_transform.GetChild(0).gameObject);
+                }
+            }
+            else if (lor.Obj != null)
             {
                 GameObject obj = GameObject.Instantiate(lor.Obj) as GameObject;
                 // Drops the "(Clone)" suffix, for example "Road01(Clone)" becomes "Road01", so the

@@ -488,6 +488,11 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
+        public static int Min(int a, int b)
+        {
+            return a < b ? a : b;
+        }
+
         public static float Clamp(float value, float min, float max)
         {
             return value < min ? min : value > max ? max : value;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Base;
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
@@ -21,6 +22,14 @@ public class CarTests
     private static Animator Light(Car car, string name)
     {
         return car.TfBody.Find("light/" + name).GetComponent<Animator>();
+    }
+
+    // Where the skid mark at index was laid (FxTyreSkidmark keeps its segments to itself).
+    private static Vector3 MarkPosition(FxTyreSkidmark marks, int index)
+    {
+        System.Array segments = (System.Array)typeof(FxTyreSkidmark).GetField("_marks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(marks);
+        object segment = segments.GetValue(index);
+        return (Vector3)segment.GetType().GetField("Position").GetValue(segment);
     }
 
     // Job 11: CreateCar assembles the model: wheel pivots, the paint on the renderer's own material, the layers; the car
@@ -171,7 +180,8 @@ public class CarTests
         Assert.Same(walls[1].transform, Assert.Single(hits));
     }
 
-    // Job 12: light effects fill the slots, stored light flags reach the Animators, brake light and skid marks follow braking above minimum speed, smoke follows drift.
+    // Job 12: light effects fill the slots, stored light flags reach the Animators, brake light and skid marks follow braking above minimum speed
+    // (each mark under the wheel where it is then), smoke follows drift.
     [Fact]
     public void EffectsLoadIntoTheSlotsAndFollowBrakingAndDrift()
     {
@@ -210,9 +220,13 @@ public class CarTests
 
         car.CurStatus.Speed = 20;
         car.CurInput.Back = 1;
-        World.Drive(5);
+        World.Drive(4);
+        car.ThisTransform.position += new Vector3(0, 0, 10);
+        World.Drive(1);
         Assert.True(Light(car, "light_brake").GetBool("Show"));
         Assert.Equal(5, marks.MarkCount);
+        Assert.Equal(car.D_Wheels[0].position - car.D_Wheels[0].up * 0.3f, MarkPosition(marks, 4));
+        Assert.Equal(10f, MarkPosition(marks, 4).z - MarkPosition(marks, 0).z, 3);
         car.CurStatus.Speed = 0;
         World.Drive(5);
         Assert.Equal(5, marks.MarkCount);
@@ -285,5 +299,35 @@ public class CarTests
         Assert.True(engine.mute && skid.mute && crash.mute);
         Assert.Equal(0.5f, crash.volume, 3);
         Assert.Equal(0.45f, engine.volume, 2);
+    }
+
+    // Job 12: a mute set while the clips still load reaches the skid and crash sources; a car with no engine sound
+    // still gets its skid and crash sources as such.
+    [Fact]
+    public void MuteBeforeLoadingAndNoEngineSoundLeaveSkidAndCrashWorking()
+    {
+        World.Reset();
+        CarSetting setting = new CarSetting { IsPlayer = true };
+        setting.Audio.Skid = "skid";
+        setting.Audio.Crash = "crash";
+        AudioClip skidClip = new AudioClip();
+        AudioClip crashClip = new AudioClip();
+        Resources.Register("Audio/skid", skidClip);
+        Resources.Register("Audio/crash", crashClip);
+        Car car = Create(setting);
+        car.AudioMgr.ToggleAllMute(true);
+        World.Drive(10);
+        AudioSource[] sources = car.TfCar.GetComponentsInChildren<AudioSource>();
+        AudioSource skid = System.Array.Find(sources, s => s.clip == skidClip);
+        AudioSource crash = System.Array.Find(sources, s => s.clip == crashClip);
+
+        car.CurStatus.Speed = 20;
+        car.CurInput.Back = 1;
+        World.Drive(30);
+        car.AudioMgr.PlayAudioCrash();
+
+        Assert.True(skid.mute && crash.mute);
+        Assert.True(skid.isPlaying && skid.volume > 0.1f);
+        Assert.True(crash.isPlaying);
     }
 }

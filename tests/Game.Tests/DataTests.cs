@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using Base;
 using UnityEngine;
 using Xunit;
@@ -104,9 +106,34 @@ public class DataTests
         Assert.Equal(Setting.NPCSpeedMin, npc.SpeedMin);
     }
 
-    // Job 10: the rating scales up to 5.0 (last car, highest levels); an unknown car rates 1.0.
+    // Job 10: a decimal top speed in the table (here the copy cached under persistentDataPath) reads the same under a
+    // locale with a decimal comma.
+    [Fact]
+    public void DecimalTopSpeedsReadTheSameInAnyLocale()
+    {
+        World.Reset();
+        string cache = Application.persistentDataPath + "/Script/Config/Car.csv";
+        Directory.CreateDirectory(Path.GetDirectoryName(cache));
+        File.WriteAllText(cache, File.ReadAllText(Utility.AppDataScriptUrl + "Config/Car.csv").Replace("30|34|38|42", "30.5|34|38|42"));
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            CarCfg.Init();
+            Assert.Equal(30.5f, CarCfg.GetPlayerCarSetting(new CarArchive { AssetID = 1 }).Attribute.TopSpeed);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            File.Delete(cache);
+            CarCfg.Init();
+        }
+    }
+
+    // Job 10: the rating scales up to 5.0 (last car, highest levels, or a saved level past them); an unknown car rates 1.0.
     [Theory]
     [InlineData(3, 3, 5f)]
+    [InlineData(3, 9, 5f)]
     [InlineData(99, 0, 1f)]
     public void CarRatingStaysBetweenOneAndFive(int assetID, int level, float rating)
     {

@@ -50,7 +50,8 @@ public class GamePlayerTests
         return new PassCfgInfo { Type = type, Mileage = mileage, CountDown = countDown };
     }
 
-    // Job 14: score and mileage at speed; the countdown running out fails a run with checkpoints, finishes one without (the mend).
+    // Job 14: score and mileage at speed; the countdown running out fails a run with checkpoints, finishes one without (the mend);
+    // Reset clears the scored mileage for the next run.
     [Theory]
     [InlineData(PassModeTemplate.Cd_Cp_NTp, GamePlayer.GameOverType.Failed_PassCountdown)]
     [InlineData(PassModeTemplate.Cd_NCp_NTp, GamePlayer.GameOverType.Finished)]
@@ -72,6 +73,9 @@ public class GamePlayerTests
         World.Drive(32);
 
         Assert.Equal(over, _overs[0]);
+        Assert.True(player.ScoreMileage > 0);
+        player.Reset();
+        Assert.Equal(0, player.ScoreMileage);
     }
 
     // Driving through a checkpoint resets the countdown, so the terminal is reached in time: Victory.

@@ -63,13 +63,15 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Mouse X"));
     }
 
-    // Job 15: one touch drags from the mouse position, a second finger or none ends the drag.
+    // Job 15: one touch drags from where it went down, a second finger ends the drag; the finger left when the other
+    // lifts starts a new drag from where it is, not from the mouse position.
     [Fact]
     public void TouchDragFollowsOneFinger()
     {
         World.Reset();
         InputTouchDrag control = Control<InputTouchDrag>();
-        Input.mousePosition = new Vector3(100, 100, 0);
+        Input.touches = new[] { new Touch { position = new Vector2(100, 100) } };
+        World.Frames(1);
         Input.touches = new[] { new Touch { position = new Vector2(80.8f, 100) } };
         World.Frames(1);
         Assert.Equal(-0.5f, CrossPlatformInputManager.GetAxis("Mouse X"), 3);
@@ -78,6 +80,11 @@ public class InputCameraTests
         World.Frames(1);
         Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Mouse X"));
         Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Mouse Y"));
+
+        Input.mousePosition = new Vector3(100, 100, 0);
+        Input.touches = new[] { new Touch { position = new Vector2(500, 500) } };
+        World.Frames(1);
+        Assert.Equal(0f, CrossPlatformInputManager.GetAxis("Mouse X"));
 
         Object.Destroy(control.gameObject);
         Assert.False(CrossPlatformInputManager.AxisExists("Mouse X"));

@@ -82,7 +82,8 @@ public class MenuTests
         Assert.Equal(2, menu.CarArchiveObjList[menu.CarIndex].PaintColorIndex);
     }
 
-    // Job 4: switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later.
+    // Job 4: switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later;
+    // a car that is made after the player switched away stays hidden.
     [Fact]
     public void SwitchCarModelCreatesEachCarOnceAndShowsOnlyTheChosenOne()
     {
@@ -117,6 +118,15 @@ public class MenuTests
         Assert.True(first.gameObject.activeSelf);
         Assert.False(second.gameObject.activeSelf);
         Assert.Equal(2, menu.TfDpCar.childCount);
+
+        World.CarModel("Car_3");
+        menu.SwitchCarModel(new CarArchive { AssetID = 3 }, null);
+        menu.SwitchCarModel(owned, null);
+        World.Frames(5);
+
+        Assert.Equal(3, menu.TfDpCar.childCount);
+        Assert.Same(first, menu.CpCar);
+        Assert.Same(first, Assert.Single(menu.TfDpCar.GetComponentsInChildren<Car>()));
     }
 
     // Job 5: the play state asks for the level scene (missing: Unity's error is logged), then still creates the player car from its model.

@@ -22,9 +22,9 @@ public class SceneTests
         public override void OnRefreshGraphic() => Calls.Add("Graphic" + Id);
     }
 
-    // Job 23: VisibleObject loads its "Level/..." asset on a later frame, names the child without "(Clone)", re-applies
-    // the recorded lightmap data; SceneSetting.Refresh records it again with the render settings; Destroy empties it and
-    // the next Create loads again.
+    // Job 23: VisibleObject loads its "Level/..." asset on a later frame, once when asked twice, names the child without
+    // "(Clone)", re-applies the recorded lightmap data; SceneSetting.Refresh records it again with the render settings;
+    // Destroy empties it and the next Create loads again.
     [Fact]
     public void VisibleObjectsLoadWithTheirLightmapsAndAreRefreshedAndDestroyed()
     {
@@ -39,11 +39,15 @@ public class SceneTests
         List<GameObject> created = new List<GameObject>();
 
         setting.CreateAllVisibleObjs(created.Add);
+        setting.CreateAllVisibleObjs(created.Add);
         Assert.Empty(created);
         Assert.False(block.Created);
         PlayerLoop.Frame(World.FrameTime);
         Core.Update();
-        Assert.Equal("Road01", Assert.Single(created).name);
+        Assert.Equal(1, block.transform.childCount);
+        Assert.Equal(2, created.Count);
+        Assert.Same(created[0], created[1]);
+        Assert.Equal("Road01", created[0].name);
         Assert.True(block.Created);
         MeshRenderer tree = block.transform.Find("Road01/Tree").GetComponent<MeshRenderer>();
         Assert.Equal(3, tree.lightmapIndex);
@@ -59,8 +63,8 @@ public class SceneTests
         Assert.Same(sky, setting.RSSave.skybox);
         Assert.Equal("Road01/Tree", block.RendererInfos[0].Name);
         setting.CreateAllVisibleObjs(created.Add);
-        Assert.Equal(2, created.Count);
-        Assert.Same(created[0], created[1]);
+        Assert.Equal(3, created.Count);
+        Assert.Same(created[0], created[2]);
 
         setting.DestoryAllVisibleObjs();
         Assert.Equal(0, block.transform.childCount);
