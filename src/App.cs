@@ -372,11 +372,11 @@ public class App : Base.StateMachine
         if (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown)
         {
             // The long side over the short one, for example 1920/1080 gives 1.78.
-            LocalData.Resolution.QualityDefault.Radio = (float)Screen.height / Screen.width;
+            LocalData.Resolution.QualityDefault.Ratio = (float)Screen.height / Screen.width;
         }
         else
         {
-            LocalData.Resolution.QualityDefault.Radio = (float)Screen.width / Screen.height;
+            LocalData.Resolution.QualityDefault.Ratio = (float)Screen.width / Screen.height;
         }
 
         localData.RefreshLanguage(localData.Archive.Language);

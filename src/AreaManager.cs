@@ -255,19 +255,19 @@ public class AreaManager
         _currentMileage = -_startPassMileage;
         TotalMileage = -_startPassMileage;
 
-        int _curUsingBlockIndex = 0;
+        int curUsingBlockIndex = 0;
         for (int i = 0; i < UsingBlocks.Count; ++i)
         {
             if (UsingBlocks[i].Roadway == roadway)
             {
-                _curUsingBlockIndex = i;
+                curUsingBlockIndex = i;
                 break;
             }
         }
 
         // Markers are placed only from the block holding the given roadway onward. If no block
         // matches, the scan starts at index 0.
-        for (int i = _curUsingBlockIndex; i < UsingBlocks.Count; ++i)
+        for (int i = curUsingBlockIndex; i < UsingBlocks.Count; ++i)
         {
             AddPassPoint(UsingBlocks[i]);
         }
@@ -409,10 +409,10 @@ public class AreaManager
                     // list and wraps around to row 0. In that case, rows 0 to nextStartIndex - 1
                     // are also kept.
                     int nextStartIndex = startIndex - _sceneBlockCfg.Count;
-                    int index1 = nextStartIndex >= 0 ? _sceneBlockCfg.Count : startIndex;
+                    int endIndex = nextStartIndex >= 0 ? _sceneBlockCfg.Count : startIndex;
                     // Scans rows from the one just left up to the look-ahead row. A scene named in
                     // any of them counts as still needed, although the flag is called unload.
-                    for (int j = _curSceneBlockIndex - 1; j < index1; ++j)
+                    for (int j = _curSceneBlockIndex - 1; j < endIndex; ++j)
                     {
                         string str = _sceneBlockCfg[j];
                         str = str.Replace("Area/", string.Empty);
@@ -490,8 +490,8 @@ public class AreaManager
         List<string> preLoadScenes = new List<string>();
         // Preloads rows 0 to PreLoadSceneBlockCount, capped at the last row. That is up to 5 rows
         // with the default of 4. Duplicate scenes are queued once.
-        int index2 = PreLoadSceneBlockCount < (_sceneBlockCfgRowCount - 1) ? PreLoadSceneBlockCount : (_sceneBlockCfgRowCount - 1);
-        for (int i = 0; i <= index2; ++i)
+        int lastPreloadIndex = PreLoadSceneBlockCount < (_sceneBlockCfgRowCount - 1) ? PreLoadSceneBlockCount : (_sceneBlockCfgRowCount - 1);
+        for (int i = 0; i <= lastPreloadIndex; ++i)
         {
             if (!string.IsNullOrEmpty(_sceneBlockCfg[i]))
             {
@@ -517,10 +517,10 @@ public class AreaManager
         {
             return;
         }
-        int index1 = sceneAssetName.LastIndexOf('/');
+        int lastSlash = sceneAssetName.LastIndexOf('/');
         // Scene key is the text after the last slash. The area key is the part of that before the
         // first underscore, so scenes "X_a" and "X_b" share area "X".
-        string nameStr = index1 != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
         string areaName = nameStr;
         if (areaName.Contains("_"))
         {
@@ -551,8 +551,8 @@ public class AreaManager
         {
             return;
         }
-        int index1 = sceneAssetName.LastIndexOf('/');
-        string nameStr = index1 != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        int lastSlash = sceneAssetName.LastIndexOf('/');
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
         string areaName = nameStr.Contains("_") ? nameStr.Substring(0, nameStr.IndexOf('_')) : nameStr;
         if (_areas.ContainsKey(areaName))
         {
@@ -684,8 +684,8 @@ public class AreaManager
 
     private void OnSceneCreated(string sceneAssetName)
     {
-        int index1 = sceneAssetName.LastIndexOf('/');
-        string nameStr = index1 != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        int lastSlash = sceneAssetName.LastIndexOf('/');
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
         string areaName = nameStr;
         if (areaName.Contains("_"))
         {

@@ -127,7 +127,7 @@ public class CameraManager : MonoBehaviour
     }
 
     bool _startReturnAutoCam = false;
-    float _returnAutoCamDealtaTime = 0;
+    float _returnAutoCamDeltaTime = 0;
     public float ReturnAutoCamDelay = 2;
 
     private void StateVehicleInit()
@@ -163,7 +163,7 @@ public class CameraManager : MonoBehaviour
             OrbitCamera.Input.CursorLocked = false;
 
 
-            _returnAutoCamDealtaTime = ReturnAutoCamDelay;
+            _returnAutoCamDeltaTime = ReturnAutoCamDelay;
             _startReturnAutoCam = true;
         }
 
@@ -183,11 +183,11 @@ public class CameraManager : MonoBehaviour
         // back and reactivates the auto rig. A new drag within the delay cancels the return.
         if (_startReturnAutoCam)
         {
-            if(_returnAutoCamDealtaTime > 0)
+            if(_returnAutoCamDeltaTime > 0)
             {
-                _returnAutoCamDealtaTime -= Time.deltaTime;
+                _returnAutoCamDeltaTime -= Time.deltaTime;
             }
-            if(_returnAutoCamDealtaTime <= 0)
+            if(_returnAutoCamDeltaTime <= 0)
             {
                 AutoCamera.ResetLocal(OrbitCamera.transform.localPosition, OrbitCamera.transform.localRotation,
                             OrbitCamera.PivotObj.localPosition, OrbitCamera.PivotObj.localRotation,

@@ -478,15 +478,15 @@ public class Car : DynamicObject
 		}
 
 		//only for car_b
-		Transform tfWheel_01 = TfChassis.Find("wheel/wheel_lf");
+		Transform tfWheelMesh = TfChassis.Find("wheel/wheel_lf");
 		// If the wheel mesh is not directly under chassis/wheel, it is looked for inside an
 		// existing WheelMesh of the left front wheel.
-		if (tfWheel_01 == null)
+		if (tfWheelMesh == null)
 		{
 			Transform tfWheel = tfWheel_LF.Find("WheelMesh");
 			if (tfWheel != null && tfWheel.Find("wheel_lf"))
 			{
-				tfWheel_01 = tfWheel.Find("wheel_lf");
+				tfWheelMesh = tfWheel.Find("wheel_lf");
 			}
 			else
 			{
@@ -498,17 +498,17 @@ public class Car : DynamicObject
 		Transform tfWheel_02 = TfChassis.Find("wheel/wheel_l1");
 		if (tfWheel_02 == null)
 		{
-			tfWheel_02 = tfWheel_01;
+			tfWheel_02 = tfWheelMesh;
 		}
 
-		MeshRenderer mesh = tfWheel_01.GetComponent<MeshRenderer>();
+		MeshRenderer mesh = tfWheelMesh.GetComponent<MeshRenderer>();
 		if (mesh != null)
 		{
 			// The diameter is the tallest mesh bound of the template wheel and its children. It is
 			// world-space size, so scaling the model changes it.
 			WheelDiameter = mesh.bounds.size.y;
 		}
-		MeshRenderer[] meshes = tfWheel_01.GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] meshes = tfWheelMesh.GetComponentsInChildren<MeshRenderer>();
 		for (var i = 0; i < meshes.Length; ++i)
 		{
 			WheelDiameter = Mathf.Max(WheelDiameter, meshes[i].bounds.size.y);
@@ -529,14 +529,14 @@ public class Car : DynamicObject
 			tf.localRotation = Quaternion.identity;
 			tf.localScale = Vector3.one;
 		}
-		Transform wheel = tf.Find(tfWheel_01.name);
+		Transform wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
 			// The left front wheel takes the original mesh itself; the other three get copies.
-			tfWheel_01.parent = tf;
-			tfWheel_01.localPosition = Vector3.zero;
-			tfWheel_01.localRotation = Quaternion.identity;
-			tfWheel_01.localScale = Vector3.one;
+			tfWheelMesh.parent = tf;
+			tfWheelMesh.localPosition = Vector3.zero;
+			tfWheelMesh.localRotation = Quaternion.identity;
+			tfWheelMesh.localScale = Vector3.one;
 		}
 		// D_Wheels order is LF, RF, LR, RR. UpdateWheels steers only indexes 0 and 1, so the front
 		// wheels must be added first.
@@ -552,10 +552,10 @@ public class Car : DynamicObject
 			tf.localRotation = Quaternion.identity;
 			tf.localScale = Vector3.one;
 		}
-		wheel = tf.Find(tfWheel_01.name);
+		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheel_01.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
@@ -575,10 +575,10 @@ public class Car : DynamicObject
 			tf.localRotation = Quaternion.identity;
 			tf.localScale = Vector3.one;
 		}
-		wheel = tf.Find(tfWheel_01.name);
+		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheel_01.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
@@ -597,10 +597,10 @@ public class Car : DynamicObject
 			tf.localRotation = Quaternion.identity;
 			tf.localScale = Vector3.one;
 		}
-		wheel = tf.Find(tfWheel_01.name);
+		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheel_01.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
@@ -616,10 +616,10 @@ public class Car : DynamicObject
 			{
 				Transform mirrorLeft = TfBody.Find("door/door_lf/mirror_left");
 				Transform cameraLeft = TfBody.Find("door/door_lf/d_camera_left");
-				UnityEngine.Object camera_L_0 = Resources.Load("Camera/MirrorLeftCamera");
-				if (mirrorLeft != null && cameraLeft != null && camera_L_0 != null)
+				UnityEngine.Object mirrorCameraLeftAsset = Resources.Load("Camera/MirrorLeftCamera");
+				if (mirrorLeft != null && cameraLeft != null && mirrorCameraLeftAsset != null)
 				{
-					GameObject goMirrorCameraLeft = Instantiate(camera_L_0) as GameObject;
+					GameObject goMirrorCameraLeft = Instantiate(mirrorCameraLeftAsset) as GameObject;
 					goMirrorCameraLeft.transform.parent = cameraLeft;
 					goMirrorCameraLeft.transform.localPosition = Vector3.zero;
 					goMirrorCameraLeft.transform.localRotation = Quaternion.identity;
@@ -641,10 +641,10 @@ public class Car : DynamicObject
 			{
 				Transform mirrorRight = TfBody.Find("door/door_rf/mirror_right");
 				Transform cameraRight = TfBody.Find("door/door_rf/d_camera_right");
-				UnityEngine.Object camera_R_0 = Resources.Load("Camera/MirrorRightCamera");
-				if (mirrorRight != null && cameraRight != null && camera_R_0 != null)
+				UnityEngine.Object mirrorCameraRightAsset = Resources.Load("Camera/MirrorRightCamera");
+				if (mirrorRight != null && cameraRight != null && mirrorCameraRightAsset != null)
 				{
-					GameObject goMirrorCameraRight = Instantiate(camera_R_0) as GameObject;
+					GameObject goMirrorCameraRight = Instantiate(mirrorCameraRightAsset) as GameObject;
 					goMirrorCameraRight.transform.parent = cameraRight;
 					goMirrorCameraRight.transform.localPosition = Vector3.zero;
 					goMirrorCameraRight.transform.localRotation = Quaternion.identity;
@@ -664,10 +664,10 @@ public class Car : DynamicObject
 			{
 				Transform mirrorMiddle = TfBody.Find("mirror_middle");
 				Transform cameraMiddle = TfBody.Find("d_camera_middle");
-				UnityEngine.Object camera_Middle_0 = Resources.Load("Camera/MirrorMiddleCamera");
-				if (mirrorMiddle != null && cameraMiddle != null && camera_Middle_0 != null)
+				UnityEngine.Object mirrorCameraMiddleAsset = Resources.Load("Camera/MirrorMiddleCamera");
+				if (mirrorMiddle != null && cameraMiddle != null && mirrorCameraMiddleAsset != null)
 				{
-					GameObject goMirrorCameraMiddle = Instantiate(camera_Middle_0) as GameObject;
+					GameObject goMirrorCameraMiddle = Instantiate(mirrorCameraMiddleAsset) as GameObject;
 					goMirrorCameraMiddle.transform.parent = cameraMiddle;
 					goMirrorCameraMiddle.transform.localPosition = Vector3.zero;
 					goMirrorCameraMiddle.transform.localRotation = Quaternion.identity;

@@ -225,9 +225,9 @@ public class CarAudioManager : MonoBehaviour
             CarAudioManager audio = lar.AsyncState as CarAudioManager;
             if (lar.Obj != null)
             {
-                AudioSource source2 = lar.Root.gameObject.AddComponent<AudioSource>();
-                source2.clip = lar.Obj as AudioClip;
-                audio.OnAudioCreate(lar.AssetName, source2);
+                AudioSource loadedSource = lar.Root.gameObject.AddComponent<AudioSource>();
+                loadedSource.clip = lar.Obj as AudioClip;
+                audio.OnAudioCreate(lar.AssetName, loadedSource);
             }
             else
             {

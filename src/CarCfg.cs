@@ -50,11 +50,11 @@ public static class CarCfg
         // The first two rows are headers, so data starts at row 2.
         for (int i = 2; i < _content.Count; i++)
         {
-            int y = -1;
+            int rowAssetID = -1;
             // Rows whose first cell is not a number are skipped and never match an id.
-            int.TryParse(_content[i][0], out y);
+            int.TryParse(_content[i][0], out rowAssetID);
 
-            if (assetID == y)
+            if (assetID == rowAssetID)
             {
                 index = i;
                 break;
@@ -81,139 +81,139 @@ public static class CarCfg
             // BuyCurrencyCount
             cfg[(int)Key.BuyCurrencyCount] = int.Parse(_content[index][(int)Key.BuyCurrencyCount]);
             // PaintColor
-            List<Color> paintColors0 = new List<Color>();
-            string paintColors1 = _content[index][(int)Key.PaintColor];
+            List<Color> paintColors = new List<Color>();
+            string paintColorsCell = _content[index][(int)Key.PaintColor];
             // Colours are written as "r-g-b" on a 0-255 scale, separated by '|'. For example,
             // "255-0-0|0-0-255" gives red and blue.
-            string[] paintColors2 = paintColors1.Split(new char[] { '|' });
-            for (int j = 0; j < paintColors2.Length; j++)
+            string[] paintColorsItems = paintColorsCell.Split(new char[] { '|' });
+            for (int j = 0; j < paintColorsItems.Length; j++)
             {
                 // Empty pieces are skipped, so a trailing '|' or an empty cell gives fewer entries
                 // or none.
-                if (!string.IsNullOrEmpty(paintColors2[j]))
+                if (!string.IsNullOrEmpty(paintColorsItems[j]))
                 {
-                    string[] paintColor = paintColors2[j].Split(new char[] { '-' });
+                    string[] paintColor = paintColorsItems[j].Split(new char[] { '-' });
                     // Each channel is divided by 255, so 128 becomes about 0.502. Alpha is always
                     // opaque.
-                    paintColors0.Add(new Color((int.Parse(paintColor[0]) / 255.0f), (int.Parse(paintColor[1]) / 255.0f), (int.Parse(paintColor[2]) / 255.0f), 1.0f));
+                    paintColors.Add(new Color((int.Parse(paintColor[0]) / 255.0f), (int.Parse(paintColor[1]) / 255.0f), (int.Parse(paintColor[2]) / 255.0f), 1.0f));
                 }
             }
-            cfg[(int)Key.PaintColor] = paintColors0;
+            cfg[(int)Key.PaintColor] = paintColors;
             // PaintColor_CurrencyType
             cfg[(int)Key.PaintColor_CurrencyType] = int.Parse(_content[index][(int)Key.PaintColor_CurrencyType]);
             // PaintColor_CurrencyCount
             cfg[(int)Key.PaintColor_CurrencyCount] = int.Parse(_content[index][(int)Key.PaintColor_CurrencyCount]);
             // Power
-            List<int> power0 = new List<int>();
-            string power1 = _content[index][(int)Key.Power];
+            List<int> power = new List<int>();
+            string powerCell = _content[index][(int)Key.Power];
             // Upgrade levels for power, separated by '|'. The list index is the saved PowerIndex.
-            string[] power2 = power1.Split(new char[] { '|' });
-            for (int j = 0; j < power2.Length; j++)
+            string[] powerItems = powerCell.Split(new char[] { '|' });
+            for (int j = 0; j < powerItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(power2[j]))
+                if (!string.IsNullOrEmpty(powerItems[j]))
                 {
-                    power0.Add(int.Parse(power2[j]));
+                    power.Add(int.Parse(powerItems[j]));
                 }
             }
-            cfg[(int)Key.Power] = power0;
+            cfg[(int)Key.Power] = power;
             // Power_CurrencyType
-            List<int> power_CurrencyType0 = new List<int>();
-            string power_CurrencyType1 = _content[index][(int)Key.Power_CurrencyType];
-            string[] power_CurrencyType2 = power_CurrencyType1.Split(new char[] { '|' });
-            for (int j = 0; j < power_CurrencyType2.Length; j++)
+            List<int> power_CurrencyType = new List<int>();
+            string power_CurrencyTypeCell = _content[index][(int)Key.Power_CurrencyType];
+            string[] power_CurrencyTypeItems = power_CurrencyTypeCell.Split(new char[] { '|' });
+            for (int j = 0; j < power_CurrencyTypeItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(power_CurrencyType2[j]))
+                if (!string.IsNullOrEmpty(power_CurrencyTypeItems[j]))
                 {
-                    power_CurrencyType0.Add(int.Parse(power_CurrencyType2[j]));
+                    power_CurrencyType.Add(int.Parse(power_CurrencyTypeItems[j]));
                 }
             }
-            cfg[(int)Key.Power_CurrencyType] = power_CurrencyType0;
+            cfg[(int)Key.Power_CurrencyType] = power_CurrencyType;
             // Power_CurrencyCount
-            List<int> power_CurrencyCount0 = new List<int>();
-            string power_CurrencyCount1 = _content[index][(int)Key.Power_CurrencyCount];
-            string[] power_CurrencyCount2 = power_CurrencyCount1.Split(new char[] { '|' });
-            for (int j = 0; j < power_CurrencyCount2.Length; j++)
+            List<int> power_CurrencyCount = new List<int>();
+            string power_CurrencyCountCell = _content[index][(int)Key.Power_CurrencyCount];
+            string[] power_CurrencyCountItems = power_CurrencyCountCell.Split(new char[] { '|' });
+            for (int j = 0; j < power_CurrencyCountItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(power_CurrencyCount2[j]))
+                if (!string.IsNullOrEmpty(power_CurrencyCountItems[j]))
                 {
-                    power_CurrencyCount0.Add(int.Parse(power_CurrencyCount2[j]));
+                    power_CurrencyCount.Add(int.Parse(power_CurrencyCountItems[j]));
                 }
             }
-            cfg[(int)Key.Power_CurrencyCount] = power_CurrencyCount0;
+            cfg[(int)Key.Power_CurrencyCount] = power_CurrencyCount;
             // TopSpeed
-            List<float> topSpeed0 = new List<float>();
-            string topSpeed1 = _content[index][(int)Key.TopSpeed];
-            string[] topSpeed2 = topSpeed1.Split(new char[] { '|' });
-            for (int j = 0; j < topSpeed2.Length; j++)
+            List<float> topSpeed = new List<float>();
+            string topSpeedCell = _content[index][(int)Key.TopSpeed];
+            string[] topSpeedItems = topSpeedCell.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeedItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(topSpeed2[j]))
+                if (!string.IsNullOrEmpty(topSpeedItems[j]))
                 {
                     // Top speed levels are parsed as floats, with a '.' decimal point whatever the
                     // device's locale. The other levels are ints.
-                    topSpeed0.Add(float.Parse(topSpeed2[j], System.Globalization.CultureInfo.InvariantCulture));
+                    topSpeed.Add(float.Parse(topSpeedItems[j], System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
-            cfg[(int)Key.TopSpeed] = topSpeed0;
+            cfg[(int)Key.TopSpeed] = topSpeed;
             // TopSpeed_CurrencyType
-            List<int> topSpeed_CurrencyType0 = new List<int>();
-            string topSpeed_CurrencyType1 = _content[index][(int)Key.TopSpeed_CurrencyType];
-            string[] topSpeed_CurrencyType2 = topSpeed_CurrencyType1.Split(new char[] { '|' });
-            for (int j = 0; j < topSpeed_CurrencyType2.Length; j++)
+            List<int> topSpeed_CurrencyType = new List<int>();
+            string topSpeed_CurrencyTypeCell = _content[index][(int)Key.TopSpeed_CurrencyType];
+            string[] topSpeed_CurrencyTypeItems = topSpeed_CurrencyTypeCell.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeed_CurrencyTypeItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(topSpeed_CurrencyType2[j]))
+                if (!string.IsNullOrEmpty(topSpeed_CurrencyTypeItems[j]))
                 {
-                    topSpeed_CurrencyType0.Add(int.Parse(topSpeed_CurrencyType2[j]));
+                    topSpeed_CurrencyType.Add(int.Parse(topSpeed_CurrencyTypeItems[j]));
                 }
             }
-            cfg[(int)Key.TopSpeed_CurrencyType] = topSpeed_CurrencyType0;
+            cfg[(int)Key.TopSpeed_CurrencyType] = topSpeed_CurrencyType;
             // TopSpeed_CurrencyCount
-            List<int> topSpeed_CurrencyCount0 = new List<int>();
-            string topSpeed_CurrencyCount1 = _content[index][(int)Key.TopSpeed_CurrencyCount];
-            string[] topSpeed_CurrencyCount2 = topSpeed_CurrencyCount1.Split(new char[] { '|' });
-            for (int j = 0; j < topSpeed_CurrencyCount2.Length; j++)
+            List<int> topSpeed_CurrencyCount = new List<int>();
+            string topSpeed_CurrencyCountCell = _content[index][(int)Key.TopSpeed_CurrencyCount];
+            string[] topSpeed_CurrencyCountItems = topSpeed_CurrencyCountCell.Split(new char[] { '|' });
+            for (int j = 0; j < topSpeed_CurrencyCountItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(topSpeed_CurrencyCount2[j]))
+                if (!string.IsNullOrEmpty(topSpeed_CurrencyCountItems[j]))
                 {
-                    topSpeed_CurrencyCount0.Add(int.Parse(topSpeed_CurrencyCount2[j]));
+                    topSpeed_CurrencyCount.Add(int.Parse(topSpeed_CurrencyCountItems[j]));
                 }
             }
-            cfg[(int)Key.TopSpeed_CurrencyCount] = topSpeed_CurrencyCount0;
+            cfg[(int)Key.TopSpeed_CurrencyCount] = topSpeed_CurrencyCount;
             // Brake
-            List<int> brake0 = new List<int>();
-            string brake1 = _content[index][(int)Key.Brake];
-            string[] brake2 = brake1.Split(new char[] { '|' });
-            for (int j = 0; j < brake2.Length; j++)
+            List<int> brake = new List<int>();
+            string brakeCell = _content[index][(int)Key.Brake];
+            string[] brakeItems = brakeCell.Split(new char[] { '|' });
+            for (int j = 0; j < brakeItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(brake2[j]))
+                if (!string.IsNullOrEmpty(brakeItems[j]))
                 {
-                    brake0.Add(int.Parse(brake2[j]));
+                    brake.Add(int.Parse(brakeItems[j]));
                 }
             }
-            cfg[(int)Key.Brake] = brake0;
+            cfg[(int)Key.Brake] = brake;
             // Brake_CurrencyType
-            List<int> brake_CurrencyType0 = new List<int>();
-            string brake_CurrencyType1 = _content[index][(int)Key.Brake_CurrencyType];
-            string[] brake_CurrencyType2 = brake_CurrencyType1.Split(new char[] { '|' });
-            for (int j = 0; j < brake_CurrencyType2.Length; j++)
+            List<int> brake_CurrencyType = new List<int>();
+            string brake_CurrencyTypeCell = _content[index][(int)Key.Brake_CurrencyType];
+            string[] brake_CurrencyTypeItems = brake_CurrencyTypeCell.Split(new char[] { '|' });
+            for (int j = 0; j < brake_CurrencyTypeItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(brake_CurrencyType2[j]))
+                if (!string.IsNullOrEmpty(brake_CurrencyTypeItems[j]))
                 {
-                    brake_CurrencyType0.Add(int.Parse(brake_CurrencyType2[j]));
+                    brake_CurrencyType.Add(int.Parse(brake_CurrencyTypeItems[j]));
                 }
             }
-            cfg[(int)Key.Brake_CurrencyType] = brake_CurrencyType0;
+            cfg[(int)Key.Brake_CurrencyType] = brake_CurrencyType;
             // Brake_CurrencyCount
-            List<int> brake_CurrencyCount0 = new List<int>();
-            string brake_CurrencyCount1 = _content[index][(int)Key.Brake_CurrencyCount];
-            string[] brake_CurrencyCount2 = brake_CurrencyCount1.Split(new char[] { '|' });
-            for (int j = 0; j < brake_CurrencyCount2.Length; j++)
+            List<int> brake_CurrencyCount = new List<int>();
+            string brake_CurrencyCountCell = _content[index][(int)Key.Brake_CurrencyCount];
+            string[] brake_CurrencyCountItems = brake_CurrencyCountCell.Split(new char[] { '|' });
+            for (int j = 0; j < brake_CurrencyCountItems.Length; j++)
             {
-                if (!string.IsNullOrEmpty(brake_CurrencyCount2[j]))
+                if (!string.IsNullOrEmpty(brake_CurrencyCountItems[j]))
                 {
-                    brake_CurrencyCount0.Add(int.Parse(brake_CurrencyCount2[j]));
+                    brake_CurrencyCount.Add(int.Parse(brake_CurrencyCountItems[j]));
                 }
             }
-            cfg[(int)Key.Brake_CurrencyCount] = brake_CurrencyCount0;
+            cfg[(int)Key.Brake_CurrencyCount] = brake_CurrencyCount;
         }
 
         return cfg;

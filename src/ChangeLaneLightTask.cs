@@ -43,10 +43,10 @@ public class ChangeLaneLightTask : Base.Task
         // task stopped before then is not completed.
         Base.Utility.WaitForTime(_time, (ar) =>
         {
-            var result = (ChangeLaneLightTask)ar.AsyncState;
-            if (result._start)
+            var task = (ChangeLaneLightTask)ar.AsyncState;
+            if (task._start)
             {
-                result.OnCompleted();
+                task.OnCompleted();
             }
         }, this);
     }

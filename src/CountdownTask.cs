@@ -28,8 +28,8 @@ public class CountdownTask : Base.Task
 
         Base.Utility.WaitForTime(_time, (ar) =>
         {
-            var result = (CountdownTask)ar.AsyncState;
-            result.OnCompleted();
+            var task = (CountdownTask)ar.AsyncState;
+            task.OnCompleted();
         }, this);
     }
 

@@ -52,19 +52,19 @@ public class CreateSceneTask : Base.Task
             // response code is only logged.
             Base.Utility.WaitForFrames(1, (ar) =>
             {
-                var temp = (CreateSceneTask)ar.AsyncState;
+                var task = (CreateSceneTask)ar.AsyncState;
 
                 if (ar.ResponseCode != 0)
                 {
-                    Debug.LogWarning("Create Scene : " + temp.SceneName + "  failed !");
+                    Debug.LogWarning("Create Scene : " + task.SceneName + "  failed !");
                 }
 
-                temp.Request.Progress = 1;
-                temp.Request.IsDone = true;
+                task.Request.Progress = 1;
+                task.Request.IsDone = true;
 
-                if (temp.SceneCreatedEvent != null)
+                if (task.SceneCreatedEvent != null)
                 {
-                    temp.SceneCreatedEvent(temp.SceneName);
+                    task.SceneCreatedEvent(task.SceneName);
                 }
             }, this);
         }

@@ -40,10 +40,10 @@ public static class DailyRewardCfg
         int index = -1;
         for (int i = 2; i < _content.Count; i++)
         {
-            int y = -1;
-            int.TryParse(_content[i][0], out y);
+            int rowID = -1;
+            int.TryParse(_content[i][0], out rowID);
 
-            if (assetID == y)
+            if (assetID == rowID)
             {
                 index = i;
                 break;

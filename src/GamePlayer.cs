@@ -74,7 +74,7 @@ public class GamePlayer : MonoBehaviour
 
     private List<PassCfgInfo> _passCfgInfoList;
 
-    private float _tempRealtimeSinceStartup;
+    private float _lastRealtimeSinceStartup;
 
     private List<int> _leftHashCodes = new List<int>();
     private List<int> _rightHashCodes = new List<int>();
@@ -134,7 +134,7 @@ public class GamePlayer : MonoBehaviour
 
         // The countdown uses real time, so it keeps its own clock and is not slowed by
         // Time.timeScale.
-        _tempRealtimeSinceStartup = Time.realtimeSinceStartup;
+        _lastRealtimeSinceStartup = Time.realtimeSinceStartup;
 
         _started = true;
     }
@@ -146,7 +146,7 @@ public class GamePlayer : MonoBehaviour
 
     public void Continue()
     {
-        _tempRealtimeSinceStartup = Time.realtimeSinceStartup;
+        _lastRealtimeSinceStartup = Time.realtimeSinceStartup;
         _started = true;
     }
 
@@ -176,8 +176,8 @@ public class GamePlayer : MonoBehaviour
         {
             // Paused time is not subtracted from the countdown, because Play and Continue reset the
             // clock.
-            float deltaTime = Time.realtimeSinceStartup - _tempRealtimeSinceStartup;
-            _tempRealtimeSinceStartup = Time.realtimeSinceStartup;
+            float deltaTime = Time.realtimeSinceStartup - _lastRealtimeSinceStartup;
+            _lastRealtimeSinceStartup = Time.realtimeSinceStartup;
             PassCountdown -= deltaTime;
             // Once the countdown reaches zero this fires every frame until the run is stopped.
             if (PassCountdown <= 0)
@@ -348,10 +348,10 @@ public class GamePlayer : MonoBehaviour
             if (go.layer == CarManager.CarLayer)
             {
                 // Each car counts once per side per run; the lists are cleared only in Reset.
-                int hascode = go.GetHashCode();
-                if (!_leftHashCodes.Contains(hascode))
+                int hashCode = go.GetHashCode();
+                if (!_leftHashCodes.Contains(hashCode))
                 {
-                    _leftHashCodes.Add(hascode);
+                    _leftHashCodes.Add(hashCode);
                     leftHitPos = hits_left[i].point;
                     AddNearBy(leftHitPos);
                 }
@@ -365,10 +365,10 @@ public class GamePlayer : MonoBehaviour
             GameObject go = hits_right[i].transform.gameObject;
             if (go.layer == CarManager.CarLayer)
             {
-                int hascode = go.GetHashCode();
-                if (!_rightHashCodes.Contains(hascode))
+                int hashCode = go.GetHashCode();
+                if (!_rightHashCodes.Contains(hashCode))
                 {
-                    _rightHashCodes.Add(hascode);
+                    _rightHashCodes.Add(hashCode);
                     rightHitPos = hits_right[i].point;
                     AddNearBy(rightHitPos);
                 }
@@ -395,7 +395,7 @@ public class GamePlayer : MonoBehaviour
         }
     }
 
-    private void AddNearBy(Vector3 hitPostion)
+    private void AddNearBy(Vector3 hitPosition)
     {
         Overtake++;
         Combo++;
@@ -403,6 +403,6 @@ public class GamePlayer : MonoBehaviour
         // The ratio is cut to a whole number, so a ratio of 1.9 adds 1 point.
         Score += (int)ComboScoreRatio;
         if (OvertakeEvent != null)
-            OvertakeEvent(hitPostion, Overtake, Combo);
+            OvertakeEvent(hitPosition, Overtake, Combo);
     }
 }

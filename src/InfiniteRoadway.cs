@@ -66,7 +66,7 @@ public class InfiniteRoadway : Roadway
     /// <summary>
     /// Returns the lateral offset of the lane. An index out of range gives 0.
     /// </summary>
-    public static float GetRoadwayMileage(int laneIndex)
+    public static float GetLaneHorizontal(int laneIndex)
     {
         if (laneIndex >= 0 && laneIndex < LaneHorizontals.Length)
         {

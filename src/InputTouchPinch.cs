@@ -15,7 +15,7 @@ public class InputTouchPinch : MonoBehaviour {
 	private float _pinchCurrent = 0f;
 
 	private int _lastFrameTouchCount = 0;
-	private bool _pinchging = false;
+	private bool _pinching = false;
 
 	public void Register() {
 		Debug.Log ("[InputTouchPinch.Register]");
@@ -48,16 +48,16 @@ public class InputTouchPinch : MonoBehaviour {
 		// A pinch starts only when the count changes to two; it continues while more than one
 		// finger stays down.
 		if (Input.touchCount == 2 && _lastFrameTouchCount != Input.touchCount) {
-			_pinchging = true;
+			_pinching = true;
 			_pinchCurrent = Vector3.Distance (Input.GetTouch(0).position, Input.GetTouch(1).position);
 			OnPinchStart ();
 		}
 
-		if (_pinchging) {
+		if (_pinching) {
 			if (Input.touchCount > 1) {
 				OnPinchUpdate (Vector3.Distance (Input.GetTouch(0).position, Input.GetTouch(1).position));
 			} else {
-				_pinchging = false;
+				_pinching = false;
 				OnPinchEnd ();
 			}
 		}

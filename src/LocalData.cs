@@ -21,7 +21,7 @@ public class LocalData : Data
 
         public int Width;
         public int Height;
-        public float Radio;
+        public float Ratio;
     }
 
     public static int ID = 652290147;

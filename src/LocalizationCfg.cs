@@ -32,8 +32,8 @@ public static class LocalizationCfg
         // first cell is numeric.
         for (int i = 0; i < _content.Count; i++)
         {
-            int y = -1;
-            if (int.TryParse(_content[i][0], out y) && id == y)
+            int rowID = -1;
+            if (int.TryParse(_content[i][0], out rowID) && id == rowID)
             {
                 content = _content[i][(int)CurrentLanguage];
                 break;

@@ -61,9 +61,9 @@ public class MenuState : Base.State
 
 
         // The Clearup scene is queued first, so it loads before the garage.
-        CreateSceneTask createSceneTask1 = new CreateSceneTask();
-        createSceneTask1.SceneName = "Clearup";
-        _taskMgr.AddTask(createSceneTask1);
+        CreateSceneTask clearupSceneTask = new CreateSceneTask();
+        clearupSceneTask.SceneName = "Clearup";
+        _taskMgr.AddTask(clearupSceneTask);
 
         CheckObj(true);
 
@@ -83,12 +83,12 @@ public class MenuState : Base.State
         playerData.GetCarArchive(playerData.Archive.CurrentCarAssetID, out archive);
 
         // Queued last, so it runs after the scene tasks and ends the loading phase.
-        CallbackTask popupsCallbackTask = new CallbackTask((ar) =>
+        CallbackTask allCompletedTask = new CallbackTask((ar) =>
         {
             var menu = (MenuState)ar.AsyncState;
             menu.MenuState_OnAllCompleted();
         }, this);
-        _taskMgr.AddTask(popupsCallbackTask);
+        _taskMgr.AddTask(allCompletedTask);
 
         _taskMgr.Start();
 
@@ -101,15 +101,15 @@ public class MenuState : Base.State
             int id = carIDs[i];
             IDictionary<int, object> cfg = CarCfg.GetCfg(id);
             CarArchiveObject obj = i < CarArchiveObjList.Count ? CarArchiveObjList[i] : new CarArchiveObject();
-            CarArchive ar = null;
-            playerData.GetCarArchive(id, out ar);
-            if (ar != null)
+            CarArchive carArchive = null;
+            playerData.GetCarArchive(id, out carArchive);
+            if (carArchive != null)
             {
-                obj.AssetID = ar.AssetID;
-                obj.PaintColorIndex = ar.PaintColorIndex;
-                obj.PowerIndex = ar.PowerIndex;
-                obj.TopSpeedIndex = ar.TopSpeedIndex;
-                obj.BrakeIndex = ar.BrakeIndex;
+                obj.AssetID = carArchive.AssetID;
+                obj.PaintColorIndex = carArchive.PaintColorIndex;
+                obj.PowerIndex = carArchive.PowerIndex;
+                obj.TopSpeedIndex = carArchive.TopSpeedIndex;
+                obj.BrakeIndex = carArchive.BrakeIndex;
             }
             else
             {
@@ -140,10 +140,10 @@ public class MenuState : Base.State
 
         if (_loading)
         {
-            var progersss = _taskMgr.GetCurTaskProgress();
-            if (progressData.ProgressValue != progersss)
+            var progress = _taskMgr.GetCurTaskProgress();
+            if (progressData.ProgressValue != progress)
             {
-                progressData.ProgressValue = progersss;
+                progressData.ProgressValue = progress;
                 progressData.Notify();
             }
         }

@@ -16,7 +16,7 @@ public class PlayState : Base.State
     public override void Enter()
     {
         // The car is created only after the scene has loaded, so it spawns into the level.
-        Base.Core.AssetMgr.LoadSceneAsync("Scene/Area/" + sceneAssetName, false, (LoadSceneResult levelName) =>
+        Base.Core.AssetMgr.LoadSceneAsync("Scene/Area/" + sceneAssetName, false, (LoadSceneResult sceneResult) =>
         {
             Debug.Log("LoadSceneAsync oncompleted");
 
@@ -27,7 +27,7 @@ public class PlayState : Base.State
             setting.Attribute.TopSpeed = 30f;
             setting.Attribute.Handling = 10f;
             setting.ControlType = CarSetting.CarControlType.UserRacer;
-            CarManager.Instance.CreateCarAsync(setting, (CreateCarResult bcrr) =>
+            CarManager.Instance.CreateCarAsync(setting, (CreateCarResult carResult) =>
             {
                 Debug.Log("Completed!");
             }, null);

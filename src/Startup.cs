@@ -76,18 +76,18 @@ public class Startup : MonoBehaviour
         StoreCfg.Init();
         //构造应用内支付sku
         List<string> mapSkuToIap = new List<string>();
-        List<int> mapSkuToQuanty = new List<int>();
-        List<int> list = StoreCfg.GetIDs();
-        for (int i = 0; i < list.Count; i++)
+        List<int> mapSkuToQuantity = new List<int>();
+        List<int> storeIDs = StoreCfg.GetIDs();
+        for (int i = 0; i < storeIDs.Count; i++)
         {
-            IDictionary<int, object> dicData = StoreCfg.GetCfg(list[i]);
+            IDictionary<int, object> dicData = StoreCfg.GetCfg(storeIDs[i]);
             // Column 4 of each store row is the SKU string and column 5 its quantity. Both lists
             // are filled in the same loop, so index i in each comes from the same row. A value of
             // another type throws InvalidCastException.
             mapSkuToIap.Add((string)dicData[4]);
-            mapSkuToQuanty.Add((int)dicData[5]);
+            mapSkuToQuantity.Add((int)dicData[5]);
         }
-        Core.IAPMgr.RegisterIAP(new TestIAP(), mapSkuToIap, mapSkuToQuanty);
+        Core.IAPMgr.RegisterIAP(new TestIAP(), mapSkuToIap, mapSkuToQuantity);
 
         Core.ADSMgr.RegisterADS(new AdMobADS());
         Core.ADSMgr.RegisterADS(new UnityADS());

@@ -228,8 +228,8 @@ public class RoadTests
     [Fact]
     public void InfiniteRoadwayGivesLaneOffsetsAndNpcSpeeds()
     {
-        Assert.Equal(-5.625f, InfiniteRoadway.GetRoadwayMileage(3), 4);
-        Assert.Equal(0f, InfiniteRoadway.GetRoadwayMileage(4));
+        Assert.Equal(-5.625f, InfiniteRoadway.GetLaneHorizontal(3), 4);
+        Assert.Equal(0f, InfiniteRoadway.GetLaneHorizontal(4));
         Assert.Equal(13.97f, InfiniteRoadway.GetLaneOneWayNPCTopSpeed(3), 2);
         Assert.Equal(InfiniteRoadway.NPCSpeedMin, InfiniteRoadway.GetLaneOneWayNPCTopSpeed(-1));
         Assert.Equal(11.76f, InfiniteRoadway.GetLaneTwoWayNPCTopSpeed(1), 2);

@@ -22,6 +22,6 @@ public class StartTests
         Assert.Single(saved.CarArchiveStrings);
         Assert.True(Core.ADSMgr.IsBannerAdReady(AdMobADS.ID));
         Assert.True(Core.ADSMgr.IsRewardedVideoAdReady(AdMobADS.ID));
-        Assert.Equal(1920f / 1080f, LocalData.Resolution.QualityDefault.Radio, 3);
+        Assert.Equal(1920f / 1080f, LocalData.Resolution.QualityDefault.Ratio, 3);
     }
 }
