@@ -414,9 +414,7 @@ public class AreaManager
                     // any of them counts as still needed, although the flag is called unload.
                     for (int j = _curSceneBlockIndex - 1; j < endIndex; ++j)
                     {
-                        string str = _sceneBlockCfg[j];
-                        str = str.Replace("Area/", string.Empty);
-                        string nameStr = str;
+                        string nameStr = _sceneBlockCfg[j].Replace("Area/", string.Empty);
                         if (!string.IsNullOrEmpty(nameStr))
                         {
                             // Config rows look like "Area/scene/block", so the part before the
@@ -436,9 +434,7 @@ public class AreaManager
                         var count = nextStartIndex > _sceneBlockCfg.Count ? _sceneBlockCfg.Count : nextStartIndex;
                         for (int j = 0; j < count; ++j)
                         {
-                            string str = _sceneBlockCfg[j];
-                            str = str.Replace("Area/", string.Empty);
-                            string nameStr = str;
+                            string nameStr = _sceneBlockCfg[j].Replace("Area/", string.Empty);
                             if (!string.IsNullOrEmpty(nameStr))
                             {
                                 string tempSceneAssetName = nameStr.Substring(0, nameStr.IndexOf('/'));
@@ -520,7 +516,7 @@ public class AreaManager
         int lastSlash = sceneAssetName.LastIndexOf('/');
         // Scene key is the text after the last slash. The area key is the part of that before the
         // first underscore, so scenes "X_a" and "X_b" share area "X".
-        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(lastSlash + 1) : sceneAssetName;
         string areaName = nameStr;
         if (areaName.Contains("_"))
         {
@@ -552,7 +548,7 @@ public class AreaManager
             return;
         }
         int lastSlash = sceneAssetName.LastIndexOf('/');
-        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(lastSlash + 1) : sceneAssetName;
         string areaName = nameStr.Contains("_") ? nameStr.Substring(0, nameStr.IndexOf('_')) : nameStr;
         if (_areas.ContainsKey(areaName))
         {
@@ -685,7 +681,7 @@ public class AreaManager
     private void OnSceneCreated(string sceneAssetName)
     {
         int lastSlash = sceneAssetName.LastIndexOf('/');
-        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(sceneAssetName.LastIndexOf('/') + 1) : sceneAssetName;
+        string nameStr = lastSlash != -1 ? sceneAssetName.Substring(lastSlash + 1) : sceneAssetName;
         string areaName = nameStr;
         if (areaName.Contains("_"))
         {

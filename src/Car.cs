@@ -299,7 +299,7 @@ public class Car : DynamicObject
 	{
 		// Brake lights change only on a state change, with a small dead zone so tiny back input
 		// does not light them.
-		bool brake = CurInput.Back > 0.01f ? true : false;
+		bool brake = CurInput.Back > 0.01f;
 		if(brake != _braking)
 		{
 			_braking = brake;
@@ -400,7 +400,7 @@ public class Car : DynamicObject
 			// The child is found by the last path segment of AssetName, so a model already placed
 			// under this transform is reused instead of loaded again.
 			int lastSlash = Setting.AssetName.LastIndexOf('/');
-			string name = lastSlash == -1 ? Setting.AssetName : Setting.AssetName.Substring(Setting.AssetName.LastIndexOf('/') + 1);
+			string name = lastSlash == -1 ? Setting.AssetName : Setting.AssetName.Substring(lastSlash + 1);
 
 			TfCar = ThisTransform.Find(name);
 			if (TfCar != null)
@@ -495,12 +495,6 @@ public class Car : DynamicObject
 			}
 		}
 
-		Transform tfWheel_02 = TfChassis.Find("wheel/wheel_l1");
-		if (tfWheel_02 == null)
-		{
-			tfWheel_02 = tfWheelMesh;
-		}
-
 		MeshRenderer mesh = tfWheelMesh.GetComponent<MeshRenderer>();
 		if (mesh != null)
 		{
@@ -555,7 +549,7 @@ public class Car : DynamicObject
 		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject);
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
@@ -578,7 +572,7 @@ public class Car : DynamicObject
 		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject);
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
@@ -600,7 +594,7 @@ public class Car : DynamicObject
 		wheel = tf.Find(tfWheelMesh.name);
 		if (wheel == null)
 		{
-			GameObject o = Instantiate(tfWheelMesh.gameObject) as GameObject;
+			GameObject o = Instantiate(tfWheelMesh.gameObject);
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;

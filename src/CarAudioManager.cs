@@ -207,7 +207,7 @@ public class CarAudioManager : MonoBehaviour
 
         // With no '/' the whole name is used.
         int lastIndex = audioAssetName.LastIndexOf('/');
-        string fxName = (lastIndex == -1 ? audioAssetName : audioAssetName.Substring(audioAssetName.LastIndexOf('/') + 1));
+        string fxName = (lastIndex == -1 ? audioAssetName : audioAssetName.Substring(lastIndex + 1));
 
         AudioSource source = root.gameObject.GetComponent<AudioSource>();
         isLoaded = source != null && source.name == fxName;

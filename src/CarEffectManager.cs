@@ -315,7 +315,7 @@ public class CarEffectManager : MonoBehaviour
 		}
 
 		int lastIndex = fxAssetName.LastIndexOf('/');
-		string fxName = (lastIndex == -1 ? fxAssetName : fxAssetName.Substring(fxAssetName.LastIndexOf('/') + 1));
+		string fxName = (lastIndex == -1 ? fxAssetName : fxAssetName.Substring(lastIndex + 1));
 
 		Transform child = null;
 		// Only the grandchildren of root are searched, one level below each slot.
@@ -375,7 +375,7 @@ public class CarEffectManager : MonoBehaviour
 				}
 				else 
 				{
-					GameObject go = GameObject.Instantiate(tf.gameObject) as GameObject;
+					GameObject go = GameObject.Instantiate(tf.gameObject);
 					go.name = go.name.Replace("(Clone)", string.Empty);
 					go.transform.parent = fxChild;
 					go.transform.localPosition = Vector3.zero;
@@ -388,7 +388,7 @@ public class CarEffectManager : MonoBehaviour
 
 	/// <summary>
 	/// One scene-wide object named "FxTyreSkidmark" is shared. The first car creates it, and later
-	/// cars find it by name. fxIdName is built but never read here.
+	/// cars find it by name.
 	/// </summary>
 	private void CreateFxTyreSkidmark(string id, string fxAssetName)
 	{
@@ -396,10 +396,6 @@ public class CarEffectManager : MonoBehaviour
         {
             return;
         }
-
-		int lastIndex = fxAssetName.LastIndexOf('/');
-		string fxName = (lastIndex == -1 ? fxAssetName : fxAssetName.Substring(fxAssetName.LastIndexOf('/') + 1));
-		string fxIdName = transform.name + "-" + fxName + "_" + id;
 
 		Transform child = null;
 
@@ -509,7 +505,7 @@ public class CarEffectManager : MonoBehaviour
         }
 
         int lastIndex = fxAssetName.LastIndexOf('/');
-        string fxName = (lastIndex == -1 ? fxAssetName : fxAssetName.Substring(fxAssetName.LastIndexOf('/') + 1));
+        string fxName = (lastIndex == -1 ? fxAssetName : fxAssetName.Substring(lastIndex + 1));
 
         Transform child = null;
         for (int j = 0; j < root.childCount; j++)

@@ -14,7 +14,7 @@ public class InputTouchDirection : MonoBehaviour, IBeginDragHandler, IDragHandle
 	public string VerticalAxisName = "Mouse Y"; /// Controls the name of the vertical axis.
 
 	private bool _dragStart = false;
-	private Vector2 _axisValue = Vector3.zero;
+	private Vector2 _axisValue = Vector2.zero;
 	private Vector2 _dragPosCurrent = Vector2.zero;
 
 	/// <summary>

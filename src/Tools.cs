@@ -7,8 +7,6 @@ public class Tools
     /// </summary>
     public static SystemLanguage GetSystemLanguage()
     {
-        SystemLanguage s = Application.systemLanguage;
-
-        return s;
+        return Application.systemLanguage;
     }
 }

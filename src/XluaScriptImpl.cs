@@ -59,8 +59,7 @@ public class XluaScriptImpl : ScriptImpl
         
         // Unlike the other calls, this does not check that Init has run; _luaenv must already
         // exist here.
-        T func = meta.Get<T>(functionName);
-        return func;
+        return meta.Get<T>(functionName);
     }
 
     public override void CallFunction(string functionName, params object[] args)
