@@ -576,7 +576,7 @@ public class Car : DynamicObject
 			o.name = o.name.Replace("(Clone)", string.Empty);
 			o.transform.parent = tf;
 			o.transform.localPosition = Vector3.zero;
-			o.transform.localRotation = Quaternion.Euler(0, 0, 0);
+			o.transform.localRotation = Quaternion.identity;
 			o.transform.localScale = Vector3.one;
 		}
 		D_Wheels.Add(tf);

@@ -52,7 +52,7 @@ public static class CarCfg
         {
             int rowAssetID = -1;
             // Rows whose first cell is not a number are skipped and never match an id.
-            int.TryParse(_content[i][0], out rowAssetID);
+            int.TryParse(_content[i][(int)Key.AssetID], out rowAssetID);
 
             if (assetID == rowAssetID)
             {

@@ -41,7 +41,7 @@ public static class DailyRewardCfg
         for (int i = 2; i < _content.Count; i++)
         {
             int rowID = -1;
-            int.TryParse(_content[i][0], out rowID);
+            int.TryParse(_content[i][(int)Key.ID], out rowID);
 
             if (assetID == rowID)
             {

@@ -33,7 +33,7 @@ public static class LocalizationCfg
         for (int i = 0; i < _content.Count; i++)
         {
             int rowID = -1;
-            if (int.TryParse(_content[i][0], out rowID) && id == rowID)
+            if (int.TryParse(_content[i][(int)Key.ID], out rowID) && id == rowID)
             {
                 content = _content[i][(int)CurrentLanguage];
                 break;

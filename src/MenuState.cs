@@ -156,12 +156,12 @@ public class MenuState : Base.State
     }
 
     /// <summary>
-    /// Quality 0 turns all three effects off, 1 turns off only depth of field, and 2 turns all on;
-    /// other values change nothing.
+    /// Low turns all three effects off, Medium turns off only depth of field, and High turns all
+    /// on; other values change nothing.
     /// </summary>
     public override void OnRefreshGraphic()
     {
-        if (localData.Archive.GraphicsQuality == 0)
+        if (localData.Archive.GraphicsQuality == (int)LocalData.GraphicsQuality.Low)
         {
             if (MenuCamera.CpDepthOfField != null)
                 MenuCamera.CpDepthOfField.enabled = false;
@@ -170,7 +170,7 @@ public class MenuState : Base.State
             if (MenuCamera.CpScreenSpaceAmbientOcclusion != null)
                 MenuCamera.CpScreenSpaceAmbientOcclusion.enabled = false;
         }
-        else if (localData.Archive.GraphicsQuality == 1)
+        else if (localData.Archive.GraphicsQuality == (int)LocalData.GraphicsQuality.Medium)
         {
             if (MenuCamera.CpDepthOfField != null)
                 MenuCamera.CpDepthOfField.enabled = false;
@@ -179,7 +179,7 @@ public class MenuState : Base.State
             if (MenuCamera.CpScreenSpaceAmbientOcclusion != null)
                 MenuCamera.CpScreenSpaceAmbientOcclusion.enabled = true;
         }
-        else if (localData.Archive.GraphicsQuality == 2)
+        else if (localData.Archive.GraphicsQuality == (int)LocalData.GraphicsQuality.High)
         {
             if (MenuCamera.CpDepthOfField != null)
                 MenuCamera.CpDepthOfField.enabled = true;

@@ -81,11 +81,11 @@ public class Startup : MonoBehaviour
         for (int i = 0; i < storeIDs.Count; i++)
         {
             IDictionary<int, object> dicData = StoreCfg.GetCfg(storeIDs[i]);
-            // Column 4 of each store row is the SKU string and column 5 its quantity. Both lists
-            // are filled in the same loop, so index i in each comes from the same row. A value of
-            // another type throws InvalidCastException.
-            mapSkuToIap.Add((string)dicData[4]);
-            mapSkuToQuantity.Add((int)dicData[5]);
+            // Each store row gives the SKU string and its quantity. Both lists are filled in the
+            // same loop, so index i in each comes from the same row. A value of another type
+            // throws InvalidCastException.
+            mapSkuToIap.Add((string)dicData[(int)StoreCfg.Key.SkuID]);
+            mapSkuToQuantity.Add((int)dicData[(int)StoreCfg.Key.Quantity]);
         }
         Core.IAPMgr.RegisterIAP(new TestIAP(), mapSkuToIap, mapSkuToQuantity);
 

@@ -8,7 +8,7 @@ using Base;
 /// </summary>
 public static class StoreCfg
 {
-    private enum Key
+    public enum Key
     {
         ID, CurrencyType, Price, PriceType, SkuID, Quantity
     }

@@ -107,13 +107,13 @@ public class Test_AdMob : MonoBehaviour
                 // The result int is logged as received. Its meaning comes from the ad manager.
                 Core.ADSMgr.PlayRewardedVideoAd(AdMobADS.ID, (int result) =>
                 {
-                    Debug.Log("{AdMobADS}\tPlayRewardedVideoAd Return : " + result);
+                    Debug.Log(AdMobADS.LogPrefix + "PlayRewardedVideoAd Return : " + result);
                 });
             }
         }
         else
         {
-            GUI.Label(new Rect(center_x, center_y + buttonHeight * 0.5f + 15, buttonWidth, buttonHeight),
+            GUI.Label(new Rect(center_x, request_rewardvideo_y, buttonWidth, buttonHeight),
                                     "Request RewardedVideo ...");
         }
 

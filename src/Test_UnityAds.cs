@@ -45,7 +45,7 @@ public class Test_UnityAds : MonoBehaviour
         {
             if (GUI.Button(new Rect(center_x, center_y + buttonHeight + 10, buttonWidth, buttonHeight), "PlayRewardedVideoAd"))
             {
-                Core.ADSMgr.PlayRewardedVideoAd(UnityADS.ID, (int result) => { Debug.Log("{UnityADS}\tPlayRewardedVideoAd Return : " + result); });
+                Core.ADSMgr.PlayRewardedVideoAd(UnityADS.ID, (int result) => { Debug.Log(UnityADS.LogPrefix + "PlayRewardedVideoAd Return : " + result); });
             }
         }
         else
