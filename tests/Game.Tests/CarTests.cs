@@ -32,7 +32,7 @@ public class CarTests
         return (Vector3)segment.GetType().GetField("Position").GetValue(segment);
     }
 
-    // Job 11: CreateCar assembles the model: wheel pivots, the paint on the renderer's own material, the layers; the car
+    // CreateCar assembles the model: wheel pivots, the paint on the renderer's own material, the layers; the car
     // stands in the start lane at the road's start.
     [Fact]
     public void CreateCarAssemblesWheelsPaintAndLayers()
@@ -180,7 +180,7 @@ public class CarTests
         Assert.Same(walls[1].transform, Assert.Single(hits));
     }
 
-    // Job 12: light effects fill the slots, stored light flags reach the Animators, brake light and skid marks follow braking above minimum speed
+    // Light effects fill the slots, stored light flags reach the Animators, brake light and skid marks follow braking above minimum speed
     // (each mark under the wheel where it is then), smoke follows drift.
     [Fact]
     public void EffectsLoadIntoTheSlotsAndFollowBrakingAndDrift()
@@ -245,7 +245,7 @@ public class CarTests
         Assert.False(car.TfChassis.Find("wheel/d_wheel_lr").GetComponent<Effect>().IsPlaying);
     }
 
-    // Job 12: engine plays from Play to Pause following the RPM, skid fades in while braking above minimum speed, crash plays, mute and volume reach all.
+    // Engine plays from Play to Pause following the RPM, skid fades in while braking above minimum speed, crash plays, mute and volume reach all.
     [Fact]
     public void AudioSourcesFollowEngineBrakingAndCrash()
     {
@@ -301,7 +301,7 @@ public class CarTests
         Assert.Equal(0.45f, engine.volume, 2);
     }
 
-    // Job 12: a mute set while the clips still load reaches the skid and crash sources; a car with no engine sound
+    // A mute set while the clips still load reaches the skid and crash sources; a car with no engine sound
     // still gets its skid and crash sources as such.
     [Fact]
     public void MuteBeforeLoadingAndNoEngineSoundLeaveSkidAndCrashWorking()

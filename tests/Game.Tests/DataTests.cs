@@ -12,7 +12,7 @@ public class DataTests
         return (PlayerData)Framework.Model.GetData(PlayerData.ID);
     }
 
-    // Job 7: free pays nothing, enough currency pays, too little with no SKU to buy fails; too little with a SKU buys it
+    // Free pays nothing, enough currency pays, too little with no SKU to buy fails; too little with a SKU buys it
     // through the test store, which answers after a second.
     [Fact]
     public void PayChecksTheCurrencyThenTheStore()
@@ -36,7 +36,7 @@ public class DataTests
         Assert.Equal("True 0 5000", results[2]);
     }
 
-    // Job 8: the archive saved by RefreshCar is what the next start loads instead of making a new one.
+    // The archive saved by RefreshCar is what the next start loads instead of making a new one.
     [Fact]
     public void NextStartLoadsTheSavedArchive()
     {
@@ -59,7 +59,7 @@ public class DataTests
         Assert.Equal(1, ((MenuState)Game.App.GetState(MenuState.ID)).CarIndex);
     }
 
-    // Job 9: texts per language, unknown id empty, and ChangeLanguage saves the language in the local archive.
+    // Texts per language, unknown id empty, and ChangeLanguage saves the language in the local archive.
     [Fact]
     public void ChangeLanguageSwitchesTextsAndSavesTheChoice()
     {
@@ -77,7 +77,7 @@ public class DataTests
         Assert.Equal(string.Empty, LocalizationCfg.GetContent(0));
     }
 
-    // Job 10: the car table parses into the player's setting (levels clamped, custom colour over the preset colour);
+    // The car table parses into the player's setting (levels clamped, custom colour over the preset colour);
     // unknown ids give an empty table and no setting; NPCs get the traffic values.
     [Fact]
     public void CarSettingsComeFromTheArchiveAndTheTable()
@@ -106,7 +106,7 @@ public class DataTests
         Assert.Equal(Setting.NPCSpeedMin, npc.SpeedMin);
     }
 
-    // Job 10: a decimal top speed in the table (here the copy cached under persistentDataPath) reads the same under a
+    // A decimal top speed in the table (here the copy cached under persistentDataPath) reads the same under a
     // locale with a decimal comma.
     [Fact]
     public void DecimalTopSpeedsReadTheSameInAnyLocale()
@@ -130,7 +130,7 @@ public class DataTests
         }
     }
 
-    // Job 10: the rating scales up to 5.0 (last car, highest levels, or a saved level past them); an unknown car rates 1.0.
+    // The rating scales up to 5.0 (last car, highest levels, or a saved level past them); an unknown car rates 1.0.
     [Theory]
     [InlineData(3, 3, 5f)]
     [InlineData(3, 9, 5f)]
@@ -145,7 +145,7 @@ public class DataTests
         Assert.Equal(rating, CarCfg.GetRating(archive), 4);
     }
 
-    // Job 10: daily rewards by id, and the store's SKU and quantity columns as Startup reads them, with the SKU that covers a count.
+    // Daily rewards by id, and the store's SKU and quantity columns as Startup reads them, with the SKU that covers a count.
     [Fact]
     public void DailyRewardAndStoreTablesAnswerByIdAndCount()
     {

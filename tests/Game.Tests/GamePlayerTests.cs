@@ -50,7 +50,7 @@ public class GamePlayerTests
         return new PassCfgInfo { Type = type, Mileage = mileage, CountDown = countDown };
     }
 
-    // Job 14: score and mileage at speed; the countdown running out fails a run with checkpoints, finishes one without (the mend);
+    // Score and mileage at speed; the countdown running out fails a run with checkpoints, finishes one without;
     // Reset clears the scored mileage for the next run.
     [Theory]
     [InlineData(PassModeTemplate.Cd_Cp_NTp, GamePlayer.GameOverType.Failed_PassCountdown)]
@@ -162,7 +162,7 @@ public class GamePlayerTests
         Assert.Empty(_overs);
     }
 
-    // Time spent paused is not charged to the countdown after Continue (the mend).
+    // Time spent paused is not charged to the countdown after Continue.
     [Fact]
     public void PauseIsNotChargedToTheCountdown()
     {

@@ -16,7 +16,7 @@ public class IncomeTests
         }
     }
 
-    // Job 18: after the start the registered test and Unity ads answer a rewarded video with 0, the test ad only after its 1 s timer.
+    // After the start the registered test and Unity ads answer a rewarded video with 0, the test ad only after its 1 s timer.
     [Fact]
     public void StartedGameAnswersRewardedVideos()
     {
@@ -38,7 +38,7 @@ public class IncomeTests
         Assert.Equal(new[] { 0 }, testCodes);
     }
 
-    // Job 18: AdMob answers 0 once the shown rewarded video closes and is requested again after RequestCD; a stopped banner
+    // AdMob answers 0 once the shown rewarded video closes and is requested again after RequestCD; a stopped banner
     // and a shown interstitial come back the same way; a video asked for while not ready answers -1 at once.
     [Fact]
     public void AdMobAnswersAndRequestsAgainAfterItsCooldown()
@@ -70,7 +70,7 @@ public class IncomeTests
         Assert.True(ads.IsBannerAdReady(AdMobADS.ID) && ads.IsInterstitialAdReady(AdMobADS.ID) && ads.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Job 18 (mend): AdMob requests no banner and no interstitial when the manager's flags (App's choice) say so.
+    // AdMob requests no banner and no interstitial when the manager's flags (App's choice) say so.
     [Fact]
     public void AdMobTakesTheManagersRequestFlags()
     {
@@ -83,7 +83,7 @@ public class IncomeTests
         Assert.True(ads.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Job 18: Test_AdMob's screen (its ads registered over a never-ready one) turns the three requests off, plays and
+    // Test_AdMob's screen (its ads registered over a never-ready one) turns the three requests off, plays and
     // stops the banner, plays the interstitial and the rewarded video; none is requested again until the requests are
     // back on.
     [Fact]
@@ -120,7 +120,7 @@ public class IncomeTests
         Assert.True(Core.ADSMgr.IsBannerAdReady(AdMobADS.ID) && Core.ADSMgr.IsInterstitialAdReady(AdMobADS.ID) && Core.ADSMgr.IsRewardedVideoAdReady(AdMobADS.ID));
     }
 
-    // Job 18: Test_UnityAds' screen plays the video and the rewarded video once ready; the rewarded one logs its answer.
+    // Test_UnityAds' screen plays the video and the rewarded video once ready; the rewarded one logs its answer.
     [Fact]
     public void UnityAdsScreenPlaysTheVideos()
     {
@@ -138,7 +138,7 @@ public class IncomeTests
         Assert.Contains("{UnityADS}\tPlayRewardedVideoAd Return : 0", log);
     }
 
-    // Job 19: Test_IAP's screen loads the IAP test level, which is missing, and its MainMenu button goes back.
+    // Test_IAP's screen loads the IAP test level, which is missing, and its MainMenu button goes back.
     [Fact]
     public void IAPScreenOpensTheTestLevelAndGoesBack()
     {
@@ -158,7 +158,7 @@ public class IncomeTests
         Assert.Contains("Scene 'Clearup'", log);
     }
 
-    // Job 19: Unity IAP knows only the registered products, answers unpaid (1) unless the purchase was approved,
+    // Unity IAP knows only the registered products, answers unpaid (1) unless the purchase was approved,
     // restores with 0 off Apple and 2 when Apple's restore fails.
     [Fact]
     public void UnityIAPPaysOnlyApprovedPurchasesOfItsProducts()

@@ -20,7 +20,7 @@ public class InputCameraTests
         return control;
     }
 
-    // Job 15: the tilt maps ±0.2 to ±1 (clamped) once registered; UnRegister removes the axes.
+    // The tilt maps ±0.2 to ±1 (clamped) once registered; UnRegister removes the axes.
     [Fact]
     public void GSensorFeedsTiltOnlyWhileRegistered()
     {
@@ -42,7 +42,7 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Horizontal"));
     }
 
-    // Job 15: the drag handlers and mouse position (2 % of the screen is full deflection), reset on drag end, axes gone on disable.
+    // The drag handlers and mouse position (2 % of the screen is full deflection), reset on drag end, axes gone on disable.
     [Fact]
     public void TouchDirectionFollowsTheDragWhileEnabled()
     {
@@ -63,7 +63,7 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Mouse X"));
     }
 
-    // Job 15: one touch drags from where it went down, a second finger ends the drag; the finger left when the other
+    // One touch drags from where it went down, a second finger ends the drag; the finger left when the other
     // lifts starts a new drag from where it is, not from the mouse position.
     [Fact]
     public void TouchDragFollowsOneFinger()
@@ -90,7 +90,7 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Mouse X"));
     }
 
-    // Job 15: two fingers spreading by 1 % of the screen height give +1 on the scroll axis; lifting one ends it.
+    // Two fingers spreading by 1 % of the screen height give +1 on the scroll axis; lifting one ends it.
     [Fact]
     public void TouchPinchFeedsTheScrollAxis()
     {
@@ -109,7 +109,7 @@ public class InputCameraTests
         Assert.False(CrossPlatformInputManager.AxisExists("Mouse ScrollWheel"));
     }
 
-    // Job 15: the two buttons' pointer down/up drive -1/0/+1; a lone button rests at the far end; UnRegister detaches them.
+    // The two buttons' pointer down/up drive -1/0/+1; a lone button rests at the far end; UnRegister detaches them.
     [Fact]
     public void TwoButtonsDriveTheVerticalAxis()
     {
@@ -136,7 +136,7 @@ public class InputCameraTests
         Assert.Equal(1f, CrossPlatformInputManager.GetAxis("Vertical"));
     }
 
-    // Job 15: the slider's value maps onto Min..Max each frame; releasing it snaps it back to the centre.
+    // The slider's value maps onto Min..Max each frame; releasing it snaps it back to the centre.
     [Fact]
     public void SliderFeedsItsAxisAndRecentresOnRelease()
     {
@@ -167,7 +167,7 @@ public class InputCameraTests
         return rig;
     }
 
-    // Job 16: one rig at a time; a drag in Vehicle moves to the orbit rig turned by Mouse_X/Y, and
+    // One rig at a time; a drag in Vehicle moves to the orbit rig turned by Mouse_X/Y, and
     // ReturnAutoCamDelay seconds after release the auto rig takes the orbit's pose; Show stays on the orbit rig.
     [Fact]
     public void CameraManagerSwitchesRigsAndReturnsToTheAutoRigAfterADrag()
@@ -219,7 +219,7 @@ public class InputCameraTests
         Assert.False(auto.gameObject.activeSelf);
     }
 
-    // Job 16: SceneOrbit turns its scene and zooms its pivot from the Mouse X and Mouse ScrollWheel axes and moves the camera to the chosen spot.
+    // SceneOrbit turns its scene and zooms its pivot from the Mouse X and Mouse ScrollWheel axes and moves the camera to the chosen spot.
     [Fact]
     public void SceneOrbitTurnsAndZoomsFromItsAxes()
     {
@@ -251,7 +251,7 @@ public class InputCameraTests
         Assert.True(orbit.CameraObj.position.x > 0);
     }
 
-    // Job 16: a billboard faces Camera.main (its forward against the camera's view), or away with reverseFace.
+    // A billboard faces Camera.main (its forward against the camera's view), or away with reverseFace.
     [Fact]
     public void BillboardFacesTheMainCamera()
     {

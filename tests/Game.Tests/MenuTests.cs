@@ -33,7 +33,7 @@ public class MenuTests
         }
     }
 
-    // Job 3: the garage arrives while the menu loads its scene: progress reaches observers, render settings and music follow; exit hides the garage and stops the music;
+    // The garage arrives while the menu loads its scene: progress reaches observers, render settings and music follow; exit hides the garage and stops the music;
     // coming back keeps one entry per car, read afresh.
     [Fact]
     public void GarageMenuLoadsPlaysMusicAndHidesTheGarageOnExit()
@@ -82,7 +82,7 @@ public class MenuTests
         Assert.Equal(2, menu.CarArchiveObjList[menu.CarIndex].PaintColorIndex);
     }
 
-    // Job 4: switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later;
+    // Switching cars creates each car once under the garage's DP_Car, shows only the chosen one and reuses it later;
     // a car that is made after the player switched away stays hidden.
     [Fact]
     public void SwitchCarModelCreatesEachCarOnceAndShowsOnlyTheChosenOne()
@@ -129,7 +129,7 @@ public class MenuTests
         Assert.Same(first, Assert.Single(menu.TfDpCar.GetComponentsInChildren<Car>()));
     }
 
-    // Job 5: the play state asks for the level scene (missing: Unity's error is logged), then still creates the player car from its model.
+    // The play state asks for the level scene (missing: Unity's error is logged), then still creates the player car from its model.
     [Fact]
     public void PlayStateLogsTheMissingLevelAndStillCreatesThePlayerCar()
     {
@@ -150,7 +150,7 @@ public class MenuTests
         Assert.Equal(CarSetting.CarControlType.UserRacer, car.Setting.ControlType);
     }
 
-    // Job 6: a sustained low FPS steps quality down one level at a time (saved and applied), a good spell resets the countdown, never below Low.
+    // A sustained low FPS steps quality down one level at a time (saved and applied), a good spell resets the countdown, never below Low.
     [Fact]
     public void SustainedLowFpsStepsGraphicsQualityDownToLow()
     {

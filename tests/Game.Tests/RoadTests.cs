@@ -15,7 +15,7 @@ public class RoadTests
         return blocks.ConvertAll(b => b.name).ToArray();
     }
 
-    // Job 13: AreaManager.Init finds the configured scene, chains four blocks end to start and calls back.
+    // AreaManager.Init finds the configured scene, chains four blocks end to start and calls back.
     [Fact]
     public void InitChainsTheConfiguredBlocksEndToStart()
     {
@@ -174,7 +174,7 @@ public class RoadTests
         Assert.True(hide.activeSelf);
     }
 
-    // Roadway editing: points added dist apart at either end (the dist mend), linked to their neighbours, and deleted again.
+    // Roadway editing: points added dist apart at either end, linked to their neighbours, and deleted again.
     [Fact]
     public void RoadwayAddsAndDeletesLanePointsAtBothEnds()
     {

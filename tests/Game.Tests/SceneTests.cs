@@ -22,7 +22,7 @@ public class SceneTests
         public override void OnRefreshGraphic() => Calls.Add("Graphic" + Id);
     }
 
-    // Job 23: VisibleObject loads its "Level/..." asset on a later frame, once when asked twice, names the child without
+    // VisibleObject loads its "Level/..." asset on a later frame, once when asked twice, names the child without
     // "(Clone)", re-applies the recorded lightmap data; SceneSetting.Refresh records it again with the render settings;
     // Destroy empties it and the next Create loads again.
     [Fact]
@@ -75,7 +75,7 @@ public class SceneTests
         Assert.Equal(5, block.transform.Find("Road01/Tree").GetComponent<MeshRenderer>().lightmapIndex);
     }
 
-    // Job 24: Clone copies every spawn value.
+    // Clone copies every spawn value.
     [Fact]
     public void NPCSpawnSettingCloneCopiesEveryValue()
     {
@@ -86,7 +86,7 @@ public class SceneTests
             new object[] { copy.OneWay, copy.Interval, copy.ReverseInterval, copy.NpcAIChangeLaneTime, copy.ReverseSpeedMax, copy.NpcTrafficSpeedMax, copy.NpcExtRacingSpeedMax });
     }
 
-    // Job 24: the state machine keeps the first state of an id, exits before entering, ignores unknown ids,
+    // The state machine keeps the first state of an id, exits before entering, ignores unknown ids,
     // idles the current state and refreshes every registered one.
     [Fact]
     public void StateMachineChangesAndRefreshesStates()

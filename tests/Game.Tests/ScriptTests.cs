@@ -4,7 +4,7 @@ using Xunit;
 
 public class ScriptTests
 {
-    // Job 20: the Test component, run in a game started on the Lua path, reads, writes and calls TestInteract.lua.
+    // The Test component, run in a game started on the Lua path, reads, writes and calls TestInteract.lua.
     [Fact]
     public void TestComponentTalksToTestInteractInAStartedLuaGame()
     {
@@ -22,7 +22,7 @@ public class ScriptTests
         Assert.Contains("TestInteract.Property3 = false", log);
     }
 
-    // Job 20: XluaScriptImpl does nothing before Init; then a missing table reads as null and its call does nothing,
+    // XluaScriptImpl does nothing before Init; then a missing table reads as null and its call does nothing,
     // GetFunction gives a global and CallFunction hands its args on.
     [Fact]
     public void XluaScriptImplRunsTestInteract()
@@ -45,7 +45,7 @@ public class ScriptTests
         Assert.DoesNotContain("Property2", log);
     }
 
-    // Job 20: ScriptUtil treats a destroyed Unity object as null.
+    // ScriptUtil treats a destroyed Unity object as null.
     [Fact]
     public void ScriptUtilSeesDestroyedObjectsAsNull()
     {

@@ -14,7 +14,7 @@ public class TaskTests
         }
     }
 
-    // Job 22: the queue runs its tasks one after another, reports overall progress, runs a task added after it emptied, and clears.
+    // The queue runs its tasks one after another, reports overall progress, runs a task added after it emptied, and clears.
     [Fact]
     public void TaskManagerRunsTasksInOrderWithProgress()
     {
@@ -54,7 +54,7 @@ public class TaskTests
         Assert.Equal(0, tasks.GetCurTaskProgress());
     }
 
-    // The load tasks complete with the loaded asset, their state and their own fields; GameObject assets load as resources (the mend).
+    // The load tasks complete with the loaded asset, their state and their own fields; GameObject assets load as resources.
     [Fact]
     public void LoadTasksCompleteWithTheLoadedObjectAndState()
     {

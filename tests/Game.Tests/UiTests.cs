@@ -37,7 +37,7 @@ public class UiTests
         Core.Update();
     }
 
-    // Job 17: a panel found under GUIRoot/Canvas/Panels and one loaded from "UI/<name>" are added, shown, hidden and removed.
+    // A panel found under GUIRoot/Canvas/Panels and one loaded from "UI/<name>" are added, shown, hidden and removed.
     [Fact]
     public void PanelsAreFoundOrLoadedThenShownHiddenAndRemoved()
     {
@@ -71,7 +71,7 @@ public class UiTests
         Assert.Null(Game.UIPanelMgr.GetPanel(2));
     }
 
-    // Job 17: an Animator panel shows and hides through its "Show" bool staying active; HideAllPanel and OnIdle reach only showing panels; an id is added once.
+    // An Animator panel shows and hides through its "Show" bool staying active; HideAllPanel and OnIdle reach only showing panels; an id is added once.
     [Fact]
     public void AnimatedPanelsHideAllAndIdleOnlyWhileShowing()
     {
@@ -98,7 +98,7 @@ public class UiTests
         Assert.Same(animated, Game.UIPanelMgr.GetPanel(1));
     }
 
-    // Job 17: GetButton reuses one listener per button, which forwards each click with the button's transform.
+    // GetButton reuses one listener per button, which forwards each click with the button's transform.
     [Fact]
     public void ButtonListenerForwardsClicksWithTheButtonTransform()
     {
@@ -113,7 +113,7 @@ public class UiTests
         Assert.Equal(new[] { button.transform }, clicks);
     }
 
-    // Job 21: TestFramework's buttons, drawn by the Test component in a game started on the Lua path, register the data and
+    // TestFramework's buttons, drawn by the Test component in a game started on the Lua path, register the data and
     // both mediators, and Notify tells the observing mediators; after Unregister TestMediator1 only TestMediator2 is told.
     [Fact]
     public void TestFrameworkButtonsRegisterAndNotifyTheObservingMediators()
