@@ -179,15 +179,15 @@ public class AreaManager
             }
         }
 
-        foreach (var kv in _areas)
+        foreach (var areaKv in _areas)
         {
-            var areaData = kv.Value;
-            foreach (var kv1 in areaData.Scenes)
+            var areaData = areaKv.Value;
+            foreach (var sceneKv in areaData.Scenes)
             {
-                var sceneData = kv1.Value;
-                foreach (var kv2 in sceneData.Blocks)
+                var sceneData = sceneKv.Value;
+                foreach (var blockKv in sceneData.Blocks)
                 {
-                    var block = kv2.Value;
+                    var block = blockKv.Value;
                     // Moves blocks back under their scene objects before the area data is dropped.
                     block.parent = sceneData.SceneObj;
                 }
@@ -215,15 +215,15 @@ public class AreaManager
 
     public void DestoryAll()
     {
-        foreach (var kv in _areas)
+        foreach (var areaKv in _areas)
         {
-            var areaData = kv.Value;
-            foreach (var kv1 in areaData.Scenes)
+            var areaData = areaKv.Value;
+            foreach (var sceneKv in areaData.Scenes)
             {
-                var sceneData = kv1.Value;
-                foreach (var kv2 in sceneData.Blocks)
+                var sceneData = sceneKv.Value;
+                foreach (var blockKv in sceneData.Blocks)
                 {
-                    var block = kv2.Value;
+                    var block = blockKv.Value;
                     block.parent = sceneData.SceneObj;
                     GameObject.DestroyImmediate(block.gameObject);
                 }
@@ -420,9 +420,9 @@ public class AreaManager
                             // Config rows look like "Area/scene/block", so the part before the
                             // first slash is the scene name. A row with no slash would make
                             // Substring throw here.
-                            string tempSceneAssetName = nameStr.Substring(0, nameStr.IndexOf('/'));
-                            tempSceneAssetName = tempSceneAssetName.Trim();
-                            if (tempSceneAssetName == scene)
+                            string rowSceneName = nameStr.Substring(0, nameStr.IndexOf('/'));
+                            rowSceneName = rowSceneName.Trim();
+                            if (rowSceneName == scene)
                             {
                                 unload = true;
                                 break;
@@ -437,9 +437,9 @@ public class AreaManager
                             string nameStr = _sceneBlockCfg[j].Replace("Area/", string.Empty);
                             if (!string.IsNullOrEmpty(nameStr))
                             {
-                                string tempSceneAssetName = nameStr.Substring(0, nameStr.IndexOf('/'));
-                                tempSceneAssetName = tempSceneAssetName.Trim();
-                                if (tempSceneAssetName == scene)
+                                string rowSceneName = nameStr.Substring(0, nameStr.IndexOf('/'));
+                                rowSceneName = rowSceneName.Trim();
+                                if (rowSceneName == scene)
                                 {
                                     unload = true;
                                     break;
@@ -627,14 +627,14 @@ public class AreaManager
         {
             AreaData data = _areas[_curAreaName];
             List<Transform> unUsedBlocks = new List<Transform>();
-            foreach (var kv in data.Scenes)
+            foreach (var sceneKv in data.Scenes)
             {
-                foreach (var kv1 in kv.Value.Blocks)
+                foreach (var blockKv in sceneKv.Value.Blocks)
                 {
-                    BlockObject bo = kv1.Value.GetComponent<BlockObject>();
+                    BlockObject bo = blockKv.Value.GetComponent<BlockObject>();
                     if (!UsingBlocks.Contains(bo))
                     {
-                        unUsedBlocks.Add(kv1.Value);
+                        unUsedBlocks.Add(blockKv.Value);
                     }
                 }
             }
